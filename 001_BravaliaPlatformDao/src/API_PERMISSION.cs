@@ -1,0 +1,27 @@
+using Bravalia.Platform.DbUtils;
+using SqlSugar;
+
+namespace Bravalia.Platform.Dao
+{
+	/// <summary>
+	/// Maps to table api_permission; the key is the interface ID as a string.
+	/// </summary>
+	[SugarTable("api_permission")]
+    public class API_PERMISSION : BaseDao<API_PERMISSION>
+	{
+		/// <summary>
+		/// An empty public constructor lets SqlSugar create rows while reading.
+		/// </summary>
+		public API_PERMISSION()
+        {
+		}
+		
+		/// <summary>
+		/// Desc:API权限控制ID
+		/// Default:
+		/// Nullable:False
+		/// </summary>
+		public string APIID {get;set;}
+
+	}
+}

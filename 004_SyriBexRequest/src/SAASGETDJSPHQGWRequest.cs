@@ -1,0 +1,54 @@
+using System;
+using SyriBex;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using System.Web;
+using System.ServiceModel;
+using ServiceReference1;
+using Bravalia.Platform.Utils;
+using BFLogFactory;
+
+namespace SyriBex.Request
+{
+    [MDTRequestDescription(OpType = "SAAS.MDT.GETDJSPHQGW.SPL")]   
+    public class SAASGETDJSPHQGWRequest : MDTRequest
+    {
+        public object data;
+        readonly string OP_METHOD = "SAAS.MDT.GETDJSPHQGW.SPL";
+
+        public override string GetApiName()
+        {
+            return OP_METHOD;
+        }
+
+        public override BravaliaInterfaceResult Execute(MDTServiceContext mdtServiceContext, LogWriter log)
+        {
+            try
+            {
+                JObject task = JObject.Parse(data.ToString());
+
+                //调用商品接口（登记商品信息）
+                BasicHttpBinding Binding = new BasicHttpBinding();
+                Binding.MaxReceivedMessageSize = 2147483647;
+                EndpointAddress PointAddre = new EndpointAddress(ConfigHelper.GetAppSetting("MDTWebApiConfig", "spl") + "?OP=GetDJSPHQGW");
+                ChannelFactory<SPLCWebServiceSoap> ServiceChannelFactory = new ChannelFactory<SPLCWebServiceSoap>(Binding, PointAddre);
+                SPLCWebServiceSoap split = ServiceChannelFactory.CreateChannel();
+                GetDJSPHQGWRequestBody getDJSPHQGWRequestBody = new GetDJSPHQGWRequestBody();                
+                getDJSPHQGWRequestBody.ID = (task["ID"]).ToString();
+                getDJSPHQGWRequestBody.JLBH = (task["JLBH"]).ToString();
+                GetDJSPHQGWRequest getDJSPHQGWRequest = new GetDJSPHQGWRequest(getDJSPHQGWRequestBody);
+                var result = split.GetDJSPHQGWAsync(getDJSPHQGWRequest);
+                result.Wait();//阻塞当前线程，直到结果返回。
+                task = JObject.Parse(result.Result.Body.GetDJSPHQGWResult);
+                
+                log.Debug(OP_METHOD + "成功---");
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OK, RetMsg = "调用成功", Data = task["BackObject"] };
+            }
+            catch (Exception ex)
+            {
+                log.Error(OP_METHOD + "异常---" + ex.Message);
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.ERROR, RetMsg = "调用失败"};
+            }
+        }
+    }
+}

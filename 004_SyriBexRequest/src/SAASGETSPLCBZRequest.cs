@@ -1,0 +1,60 @@
+using BFLogFactory;
+using Bravalia.Platform.Utils;
+using Bravalia.Security;
+using SyriBex.Controllers;
+using Newtonsoft.Json.Linq;
+using System;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using static SyriBex.Request.ServiceReference1.SPLCWebServiceClient;
+
+namespace SyriBex.Request
+{
+        [MDTRequestDescription(OpType = ("SAAS.MDT.GETSPLCBZ.SPL"))]
+        public class SAASGETSPLCBZRequest : MDTRequest
+        {
+            public object data;
+            private readonly string OP_METHOD = "SAAS.MDT.GETSPLCBZ.SPL";
+            public override string GetApiName()
+            {
+                return OP_METHOD;
+            }
+            public override BravaliaInterfaceResult Execute(MDTServiceContext mdtServiceContext, LogWriter log)
+            {
+
+                try
+                {
+
+                    JObject jsonTemp = JObject.Parse(data.ToString());
+                    BasicHttpBinding binding = new BasicHttpBinding();
+                    binding.MaxReceivedMessageSize = 2147483647;
+                    EndpointAddress endpoints = new EndpointAddress(ConfigHelper.GetAppSetting("MDTWebApiConfig", "spl") + "?OP=getSPLCBZ");
+                    ChannelFactory<ServiceReference1.SPLCWebServiceSoap> channelFactory = new ChannelFactory<ServiceReference1.SPLCWebServiceSoap>(binding, endpoints);
+                    ServiceReference1.SPLCWebServiceSoap channel = channelFactory.CreateChannel();
+                    //查询条件
+                    ServiceReference1.getSPLCBZRequestBody requestaa = new ServiceReference1.getSPLCBZRequestBody();
+                    requestaa.MSGID = jsonTemp["MSGID"].ToString();
+                    ServiceReference1.getSPLCBZRequest aa = new ServiceReference1.getSPLCBZRequest(requestaa);
+                    Task<ServiceReference1.getSPLCBZResponse> response = channel.getSPLCBZAsync(aa);
+                    response.Wait();
+                    jsonTemp = JObject.Parse(response.Result.Body.getSPLCBZResult);
+                    if (Convert.ToInt32(jsonTemp["SuccFlag"]) == 0)
+                    {
+                        log.Debug(OP_METHOD + "成功---");
+                        return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.Success, RetMsg = "调用成功", Data = jsonTemp["BackObject"] };
+                    }
+                    else
+                    {
+                        log.Debug(OP_METHOD + "失败---");
+                        return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.NetBusinessFlow, RetMsg = jsonTemp["ErrorMsg"].ToString(), Data = jsonTemp["BackObject"] };
+
+                    }
+                }
+                catch (Exception ex)
+                {
+                    log.Error(OP_METHOD + "异常---" + ex.Message);
+                    return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.SystemError, RetMsg = "调用失败" };
+                }
+            }
+        }
+}

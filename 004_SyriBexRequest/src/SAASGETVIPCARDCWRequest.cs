@@ -1,0 +1,86 @@
+using BFLogFactory;
+using Bravalia.Platform.Utils;
+using Bravalia.Platform.Utils.Utility;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SqlSugar;
+using System;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography;
+using System.Net.Http;
+using System.Web;
+using System.Net.Http.Headers;
+
+namespace SyriBex.Request
+{
+    [MDTRequestDescription(OpType = "SAAS.MDT.GETVIPCARD.CW")]
+    public class SAASGETVIPCARDCWRequest : MDTRequest
+    {
+        public Object data;
+
+        private readonly string OP_METHOD = "SAAS.MDT.GETVIPCARD.CW";
+        public override string GetApiName()
+        {
+            return OP_METHOD;
+        }
+
+        public override BravaliaInterfaceResult Execute(MDTServiceContext mdtServiceContext, LogWriter log)
+        {
+            try
+            {
+                JObject jo = JObject.Parse(this.data.ToString());
+                BasicHttpBinding bind = new BasicHttpBinding();
+                bind.MaxReceivedMessageSize = 0x7fffffff;
+                EndpointAddress add = new EndpointAddress(ConfigHelper.GetAppSetting("MDTWebApiConfig","crm"));
+
+                ChannelFactory<ServiceReference.PosWebServiceSoap> cf = new ChannelFactory<ServiceReference.PosWebServiceSoap>(bind, add);
+                ServiceReference.PosWebServiceSoap crmClient = cf.CreateChannel();
+                ServiceReference.GetVipCardRequest gvRequest = new ServiceReference.GetVipCardRequest();
+                ServiceReference.CrmSoapHeader csh = new ServiceReference.CrmSoapHeader();
+                csh.UserId = jo["UserId"].ToString();
+                csh.Password = jo["Password"].ToString();
+                JArray josList = JArray.Parse(jo["ContractItems"].ToString());
+                ServiceReference.Contract[] contractList = new ServiceReference.Contract[josList.Count];
+                for(int i = 0;i< josList.Count;i++)
+                {
+                    var _con = new ServiceReference.Contract();
+                    _con.ContractNo = josList[i]["ContractNo"].ToString();
+                    _con.Level = josList[i]["Level"].ToString();
+
+                    contractList[i] =  _con;
+                }
+                gvRequest.CrmSoapHeader = csh;
+                gvRequest.condType = Convert.ToInt32(jo["condType"]);
+                gvRequest.condValue = jo["condValue"].ToString();
+                gvRequest.cardCodeToCheck = jo["cardCodeToCheck"].ToString();
+                gvRequest.verifyCode = jo["verifyCode"].ToString();
+                gvRequest.ContractItems = contractList;
+                var result = crmClient.GetVipCardAsync(gvRequest);
+                result.Wait(); //等待
+
+                if (!result.Result.GetVipCardResult)
+                    throw new Exception(result.Result.msg);
+
+                log.Debug(OP_METHOD + "成功---");
+                return new BravaliaInterfaceResult()
+                {
+                    RetCode = BravaliaStatusCode.Success,
+                    RetMsg = "调用成功",
+                    Data = result.Result.vipCard
+                };
+            }
+            catch (Exception ex)
+            {
+                log.Error(OP_METHOD + "异常---" + ex.Message);
+                return new BravaliaInterfaceResult()
+                {
+                    RetCode = BravaliaStatusCode.Failed,
+                    RetMsg = "调用失败"
+                };
+            }
+        }
+    }
+}
