@@ -23,5 +23,7 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public string APIID {get;set;}
 
+		public string RULE {get;set;}
+
 	}
 }

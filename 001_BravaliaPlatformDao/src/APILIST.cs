@@ -23,5 +23,13 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public string APIID {get;set;}
 
+		public string APINAME {get;set;}
+
+		public string APPKEY {get;set;}
+
+		public string DESCRIPT {get;set;}
+
+		public string SERVICE {get;set;}
+
 	}
 }

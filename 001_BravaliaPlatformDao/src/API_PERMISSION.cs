@@ -23,5 +23,15 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public string APIID {get;set;}
 
+		public string SOURCEKEY {get;set;}
+
+		public string ADDITIONAL {get;set;}
+
+		public string URL {get;set;}
+
+		public string VERSION {get;set;}
+
+		public int MAXLIMIT {get;set;}
+
 	}
 }

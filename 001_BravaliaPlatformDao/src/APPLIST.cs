@@ -23,5 +23,11 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public string APPKEY {get;set;}
 
+		public string APPSECRET {get;set;}
+
+		public string DESCRIPT {get;set;}
+
+		public string USERID {get;set;}
+
 	}
 }

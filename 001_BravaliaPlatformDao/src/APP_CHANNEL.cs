@@ -30,5 +30,15 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public long CHANNEL_CODE {get;set;}
 
+		public string CHANNEL_APPID {get;set;}
+
+		public string CHANNEL_APPKEY {get;set;}
+
+		public string CHANNEL_PRIVATEKEY {get;set;}
+
+		public string CHANNEL_PUBLICKEY {get;set;}
+
+		public string SPBJ {get;set;}
+
 	}
 }

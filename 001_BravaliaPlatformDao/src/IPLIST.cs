@@ -30,5 +30,7 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public int INX {get;set;}
 
+		public string IP {get;set;}
+
 	}
 }

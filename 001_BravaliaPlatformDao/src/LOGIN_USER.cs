@@ -23,5 +23,7 @@ namespace Bravalia.Platform.Dao
 		/// </summary>
 		public string ID {get;set;}
 
+		public string COMPANY {get;set;}
+
 	}
 }

@@ -135,6 +135,8 @@ namespace Bravalia.Platform.Utils{
         IpFailed = 12,
         MaxLimited = 13, //限定数量不合法
         CrmErrorZT = 14, //中台CRM返回错误
-        MultipleCard = 10000040 // 多卡
+        MultipleCard = 10000040, // 多卡
+        OK = Sucessed, Success = Sucessed, SUCCESS = Sucessed, Sucess = Sucessed, Code_Success = Sucessed, CALL_SUCCED = Sucessed,
+        Error = 15, Fail = 16, OtherError = 17, ComponentError = 18, Failed = 19, TRANSACTION_FAIL = 20, ADD_FAILED = 21, ExceptionError = 22, OPERATION_FAILED = 23, SERVER_EXCEPTION = 24, SystemError = 25, EXCEPTION = 26, NetBusinessFlow = 27, SystemInnerError = 28, DATABASE_ERROR = 29, ServerException = 30, ValAccountNoExtNamePair = 31, ERROR = 32, Code_InnerError = 33, ServerError = 34, UnknownException = 35, OTHER_EXCEPTION = 36, Err = 37, FAIL = 38, RemoteServerError = 39, CALL_FAIL = 40, Code_Failed = 41, ExceptionOccurred = 42, InnerError = 43, InnerServerError = 44, NotedtataParameter = 45, Sign = 46, WebApiServerError = 47, WebApiVerifycodeInvalid = 48, WebApiWaitTaskTimeout = 49
     }
 }

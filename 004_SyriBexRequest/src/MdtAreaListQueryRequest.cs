@@ -3,7 +3,6 @@ using System.Web;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BFLibHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Bravalia.Platform.Utils;

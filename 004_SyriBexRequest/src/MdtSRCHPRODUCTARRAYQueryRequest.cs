@@ -4,7 +4,6 @@ using System.Web;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BFLibHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Bravalia.Platform.Utils;

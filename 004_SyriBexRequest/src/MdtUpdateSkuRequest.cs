@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SyriBex.Helper;
 using BFLogFactory;
 using Bravalia.Platform.Utils;
 using System.Xml.Serialization;
-using MDTFuction.MDTService.GoodsEntity;
 namespace SyriBex.Request
 {
     /// <summary>

@@ -51,7 +51,7 @@ namespace SyriBex.Request
                     db_addr = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
                 List<IConditionalModel> conModels = new List<IConditionalModel>();
                 MDTCommonFun mDTCommonFun = new MDTCommonFun();
-                SqlSugarClient Db = mDTCommonFun.Sugar(OP_METHOD, jsondata["m_AuthId"].ToString(), db_addr, DbType.Oracle, true);
+                SqlSugarClient Db = mDTCommonFun.Sugar(OP_METHOD, jsondata["m_AuthId"].ToString(), db_addr, SqlSugar.DbType.Oracle, true);
                 List<long> idList = new List<long>();
                 string name = "";
                 if (jsondata.Property("id") != null && jsondata["id"].ToString() != "")

@@ -55,7 +55,7 @@ namespace SyriBex.Request
                 else
                     db_addr = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
                 MDTCommonFun mDTCommonFun = new MDTCommonFun();
-                SqlSugarClient Db = mDTCommonFun.Sugar(OP_METHOD, jsondata["m_AuthId"].ToString(), db_addr, DbType.Oracle, true);
+                SqlSugarClient Db = mDTCommonFun.Sugar(OP_METHOD, jsondata["m_AuthId"].ToString(), db_addr, SqlSugar.DbType.Oracle, true);
                 string code = "";
                 if (jsondata.Property("code") != null && jsondata["code"].ToString() != "")
                 {//类型

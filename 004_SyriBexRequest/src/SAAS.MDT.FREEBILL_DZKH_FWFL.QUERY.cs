@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Bravalia.Platform.Utils;
 using BFLogFactory;
 using System.Data;
-using Model;
+using static SyriBex.Request.Model;
 using Newtonsoft.Json.Linq;
 using SqlSugar;
 

@@ -5,7 +5,7 @@ using System.Data;
 using SqlSugar;
 using Bravalia.Platform.Utils;
 using Newtonsoft.Json;
-using Model;
+using static SyriBex.Request.Model;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 
@@ -46,7 +46,7 @@ namespace SyriBex.Request
                     db = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
 
                 MDTCommonFun common = new MDTCommonFun();
-                var sugarClient = common.Sugar(OP_METHOD, shdm, db, DbType.Oracle, true, InitKeyType.SystemTable);
+                var sugarClient = common.Sugar(OP_METHOD, shdm, db, SqlSugar.DbType.Oracle, true, InitKeyType.SystemTable);
                 string code = "";
                 if (c.Property("code") != null && c["code"].ToString() != "")
                 {

@@ -4,7 +4,7 @@ using System.Linq;
 using BFLogFactory;
 using Newtonsoft.Json.Linq;
 using System.Data;
-using Model;
+using static SyriBex.Request.Model;
 using Bravalia.Platform.Utils;
 
 namespace SyriBex.Request

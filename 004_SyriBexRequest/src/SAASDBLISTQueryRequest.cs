@@ -1,7 +1,7 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
 using SyriBex.Request;
-using Model;
+using static SyriBex.Request.Model;
 using Newtonsoft.Json.Linq;
 using SqlSugar;
 using System;
@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
-using Utils.DBHelper;
 namespace SyriBex.Request
 {
     [MDTRequestDescription(

@@ -1,7 +1,7 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
 using SyriBex;
-using Model;
+using static SyriBex.Request.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;

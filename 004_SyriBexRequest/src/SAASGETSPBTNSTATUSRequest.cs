@@ -1,12 +1,10 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
-using Bravalia.Security;
 using SyriBex.Controllers;
 using Newtonsoft.Json.Linq;
 using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using static SyriBex.Request.ServiceReference1.SPLCWebServiceClient;
 
 namespace SyriBex.Request
 {

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Web;
 using System.ServiceModel;
-using ServiceReference1;
+using SyriBex.Request.ServiceReference1;
 using Bravalia.Platform.Utils;
 using BFLogFactory;
 

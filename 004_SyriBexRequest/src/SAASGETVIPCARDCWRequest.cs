@@ -1,6 +1,5 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
-using Bravalia.Platform.Utils.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SqlSugar;

@@ -1,7 +1,6 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
 using SyriBex;
-using Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;

@@ -7,12 +7,8 @@ using System.Web;
 using Bravalia.Platform.Utils;
 using BFLogFactory;
 using Newtonsoft.Json.Linq;
-using Relationship;
 using Newtonsoft.Json;
-using Utils.Console;
-using Utils.SSO;
 using System.Data;
-using Utils.DBHelper;
 
 namespace SyriBex.Request
 	{

@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using SqlSugar;
 using BFLogFactory;
 using Bravalia.Platform.Utils;
-using Bravalia.Mobile.WebApi;
-using Bravalia.Mobile.Bll;
 using Newtonsoft.Json.Linq;
 
 using System.Collections.Concurrent;

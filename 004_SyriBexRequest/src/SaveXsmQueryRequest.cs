@@ -1,14 +1,10 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
-using bravalia.posservice;
-using SyriBex.Common.AG;
-using SyriBex.Common.AG.AgTest;
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
 using System.Collections;
-using MDT.Framework.WebSite.Tools.Security;
 namespace SyriBex.Request
 {
     [MDTRequestDescription(OpType = "BFPLAT.MDT.XSMEDIST.QUERY")]

@@ -3,19 +3,8 @@ using System.Globalization;
 
 namespace SyriBex.Request
 {
-    internal static class SqlLiteral
+    internal static partial class SqlLiteral
     {
-        /// <summary>
-        /// Helpers that turn request values into text for SQL built by concatenation; every value
-        /// placed into a statement in these requests goes through one of them.
-        /// </summary>
-        public static string Text(object value)
-        {
-            // Doubles single quotes so the value stays inside its quoted literal, e.g. O'Neil
-            // becomes O''Neil; null yields an empty literal.
-            return value == null ? "" : value.ToString().Replace("'", "''");
-        }
-
         public static string Number(object value)
         {
             // A null or blank value parses to nothing and fails below instead of leaving a gap in

@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace SyriBex.Request
 {
-    internal static class SqlText
+    internal static partial class SqlText
     {
         //字符串值，单引号转义
         public static string Str(object value)

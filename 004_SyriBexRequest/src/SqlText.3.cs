@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace SyriBex.Request
 {
-    internal static class SqlText
+    internal static partial class SqlText
     {
         /// <summary>
         /// Accepts one number or a comma-separated list, each optionally negative with an optional

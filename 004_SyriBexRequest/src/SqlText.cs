@@ -6,7 +6,7 @@ namespace SyriBex.Request
     /// Builds SQL text fragments by hand: single quotes are doubled so a value cannot close the
     /// literal it is placed in.
     /// </summary>
-    internal static class SqlText
+    internal static partial class SqlText
     {
         public static string Literal(object value)
         {

@@ -1,8 +1,5 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
-using bravalia.posservice;
-using SyriBex.Common.AG;
-using SyriBex.Common.AG.AgTest;
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -10,7 +7,6 @@ using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MDT.Framework.WebSite.Tools.Security;
 
 namespace SyriBex.Request
 {

@@ -1,8 +1,5 @@
 using BFLogFactory;
 using Bravalia.Platform.Utils;
-using bravalia.posservice;
-using SyriBex.Common.AG;
-using SyriBex.Common.AG.AgTest;
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -10,7 +7,6 @@ using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MDT.Framework.WebSite.Tools.Security;
 
 namespace SyriBex.Request
 {
@@ -72,7 +68,7 @@ namespace SyriBex.Request
                     sql = sql + " from XCFW_PL A,XCFW_JCPC C,FDDEF B where A.MDID = B.FDBH AND A.JCPCID=C.JCPCID";
                     sql = sql + " and A.GWID=" + Convert.ToInt64(optionData["gwId"]);
                     sql = sql + " and A.MDID=" + Convert.ToInt64(optionData["mdId"]);
-                    sql = sql + " and nvl（A.ZT,'0')=" + Convert.ToInt64(optionData["status"]);
+                    sql = sql + " and nvl(A.ZT,'0')=" + Convert.ToInt64(optionData["status"]);
 
                     if (optionData["status"].ToString() != "0")
                     {

@@ -7,47 +7,12 @@ using BFLogFactory;
 using Newtonsoft.Json.Linq;
 using Bravalia.Platform.Utils;
 using SyriBex.Request;
-using Model;
+using static SyriBex.Request.Model;
 
 namespace SyriBex.Request
 {
-    internal static class SqlValue
+    internal static partial class SqlValue
     {
-        /// <summary>
-        /// Accepts an optional minus sign, digits and an optional fraction, with surrounding
-        /// whitespace allowed. Exponents, thousands separators and leading plus signs are rejected.
-        /// </summary>
-        private static readonly Regex NumberPattern = new Regex(@"^\s*-?\d+(\.\d+)?\s*$");
-        /// <summary>
-        /// Accepts one or more comma-separated items, where each item is a number of the form above
-        /// or a single-quoted string with no quote inside. An example is 1,2,'A3'. A trailing comma
-        /// or an empty string does not match.
-        /// </summary>
-        private static readonly Regex ListPattern = new Regex(@"^\s*(-?\d+(\.\d+)?|'[^']*')\s*(,\s*(-?\d+(\.\d+)?|'[^']*')\s*)*$");
-
-        /// <summary>
-        /// Doubles each single quote so the value can sit inside a quoted SQL literal. For example,
-        /// O'Neil becomes O''Neil. LIKE wildcards such as % and _ pass through unchanged and still
-        /// act as wildcards.
-        /// </summary>
-        public static string Text(object value)
-        {
-            return value.ToString().Replace("'", "''");
-        }
-
-        /// <summary>
-        /// Returns the text unchanged when it matches NumberPattern, so it can be placed unquoted
-        /// in SQL. Any other input throws ArgumentException, which the calling Execute turns into a
-        /// FAIL result.
-        /// </summary>
-        public static string Number(object value)
-        {
-            string text = value.ToString();
-            if (!NumberPattern.IsMatch(text))
-                throw new ArgumentException("invalid number value");
-            return text;
-        }
-
         /// <summary>
         /// Returns the text unchanged for use inside an IN (...) list. Input that does not match
         /// ListPattern throws ArgumentException, which the caller turns into a FAIL result.

@@ -88,7 +88,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetVipCard", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetVipCardRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -148,7 +148,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetVipCardToOfferCoupon", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetVipCardToOfferCouponRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -208,7 +208,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="UpdateVipInfo", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class UpdateVipInfoRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -248,7 +248,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="UpdateVipCent", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class UpdateVipCentRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -312,7 +312,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetArticleVipDisc", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetArticleVipDiscRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -368,7 +368,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetCashCard", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetCashCardRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -432,7 +432,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetVipCoupon", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetVipCouponRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -504,7 +504,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetVipCouponToPay", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetVipCouponToPayRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
@@ -580,7 +580,7 @@ namespace ServiceReference {
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetVipCouponPayLimit", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetVipCouponPayLimitRequest {
         
-        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/", Order=0)]
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="http://tempuri.org/")]
         public CrmSoapHeader CrmSoapHeader;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
