@@ -17,7 +17,7 @@ namespace SyriBex
                 .ConfigureKestrel(options => options.AllowSynchronousIO = true)
                 .ConfigureServices(services =>
                 {
-                    services.AddControllers();
+                    services.AddControllers().AddApplicationPart(typeof(PlatformController).Assembly);
                     services.AddMemoryCache();
                     services.AddHttpContextAccessor();
                 })
