@@ -29,13 +29,15 @@ namespace SqlSugar
     /// <summary>
     /// Runs commands for one client. Outside a transaction every command opens and closes its own
     /// connection; inside BeginTran..CommitTran/RollbackTran (or UseTran) all commands of the
-    /// client run on the connection and transaction the client holds.
+    /// client run on the connection and transaction the client holds, opened by the first of
+    /// them after its OnLogExecuting.
     /// </summary>
     internal sealed class SugarAdo : IAdo
     {
         private readonly SqlSugarClient m_client;
         private DbConnection m_conn;
         private DbTransaction m_tran;
+        private bool m_inTran;
 
         public SugarAdo(SqlSugarClient client) { m_client = client; }
 
@@ -43,7 +45,8 @@ namespace SqlSugar
         {
             var dialect = m_client.Dialect;
             m_client.Aop.OnLogExecuting?.Invoke(sql, parameters.ToArray());
-            bool own = m_tran == null;
+            bool own = !m_inTran;
+            if (!own && m_tran == null) Open();
             var conn = own ? dialect.CreateConnection(m_client.CurrentConnectionConfig.ConnectionString) : m_conn;
             try
             {
@@ -72,7 +75,12 @@ namespace SqlSugar
 
         public void BeginTran()
         {
-            if (m_tran != null) throw new InvalidOperationException("SqlSugar stand-in: a transaction is already open on this client.");
+            if (m_inTran) throw new InvalidOperationException("SqlSugar stand-in: a transaction is already open on this client.");
+            m_inTran = true;
+        }
+
+        private void Open()
+        {
             var conn = m_client.Dialect.CreateConnection(m_client.CurrentConnectionConfig.ConnectionString);
             try
             {
@@ -89,16 +97,16 @@ namespace SqlSugar
 
         public void CommitTran()
         {
-            if (m_tran == null) return;
-            try { m_tran.Commit(); }
+            if (!m_inTran) return;
+            try { m_tran?.Commit(); }
             finally { Close(); }
         }
 
-        /// <summary>Does nothing when no transaction is open (e.g. BeginTran itself failed).</summary>
+        /// <summary>Does nothing when no transaction is open (e.g. its connection failed to open).</summary>
         public void RollbackTran()
         {
-            if (m_tran == null) return;
-            try { m_tran.Rollback(); }
+            if (!m_inTran) return;
+            try { m_tran?.Rollback(); }
             finally { Close(); }
         }
 
@@ -108,6 +116,7 @@ namespace SqlSugar
             m_conn?.Dispose();
             m_tran = null;
             m_conn = null;
+            m_inTran = false;
         }
 
         public DbResult<bool> UseTran(Action action)
