@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -26,6 +27,11 @@ namespace BackEnd.Tests
         private readonly Process m_program;
         private static readonly HttpClient m_client = new HttpClient();
 
+        /// <summary>
+        /// The lines the stand-in and the program print: the stand-in prints one per call it gets.
+        /// </summary>
+        public static readonly ConcurrentQueue<string> Output = new ConcurrentQueue<string>();
+
         public ProgramFixture()
         {
             Rows.Load();
@@ -45,7 +51,7 @@ namespace BackEnd.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             });
-            process.OutputDataReceived += (s, e) => { };
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) Output.Enqueue(e.Data); };
             process.ErrorDataReceived += (s, e) => { if (e.Data != null) Console.Error.WriteLine(e.Data); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();

@@ -27,8 +27,31 @@ namespace BackEnd.Tests
             Permission("A1", "MDT", ProgramFixture.StandInUrl + "/echo");
             Permission("A1", "BFPLAT", ProgramFixture.StandInUrl + "/echo");
             Permission("A2", "BFPLAT", ProgramFixture.Url);
+            // MDTService's forwarding to the platform (sysid 999, 993) calls BFPLAT.TEST.DATA, a back end
+            // that answers with the data posted.
+            Api("A3", "BFPLAT.TEST.DATA", "BFPLAT");
+            Permission("A3", "MDT", ProgramFixture.StandInUrl + "/data");
             Channel("M1", BravaliaPlatChannel.MeiTuanWaiMai, "MT_APPID", "MT_KEY");
             Channel("M1", BravaliaPlatChannel.ELM, "ELM_APPID", "ELM_KEY");
+            // The platform ops of the request classes (BFPLATService, BFLIBService, /api/Picture; the
+            // image and on-sale ops as the stand-in's pz.json names them) go for MDT to the back end
+            // that answers with the data posted; so does SAAS.MDT.PIC.UPLOAD, which /api/Pic sends as
+            // MDT_TEST, signed with MDT's secret.
+            string[] ops = { "BFPLAT.BFLIB.USERINFO.CHECKLOGIN", "BFPLAT.BFLIB.NAV.MENULIST.GET", "BFPLAT.BFLIB.PRIVILEGE.MENU.CHECK", "BFPLAT.BFLIB.TASK.QUERY",
+                "BFPLAT.B2COUT.DEPARTMENT.QUERY", "BFPLAT.B2COUT.STORELIST.QUERY", "BFPLAT.B2COUT.SRCH.PRODUCTARRAY.QUERY", "BFPLAT.B2COUT.SRCH.SKUARRAY.QUERY",
+                "BFPLAT.B2COUT.SRCH.MERCHANTARRAY.QUERY", "BFPLAT.B2COUT.SPFLSX.QUERY", "BFPLAT.B2COUT.SPXXSX.QUERY", "BFPLAT.B2CERP.MUTIAPI.STOCK.LIST",
+                "BFPLAT.B2COUT.DEPTSTORESHOP.QUERY", "BFPLAT.B2COUT.SPXSMDATA.QUERY", "BFPLAT.B2COUT.SKULIST.UPDATE", "BFPLAT.B2CIN.SKU.ONSALE.MODIFY",
+                "BFPLAT.B2CIN.MULERPSKU.ONSALE.MODIFY", "BFPLAT.B2COUT.PRODUCTLIST.QUERY", "BFPLAT.B2CIN.PRODUCT.UPDATE", "BFPLAT.B2COUT.SKUINFO.QUERY",
+                "BFPLAT.B2CINT.SPXX.SPLIT", "BFPLAT.B2COUT.CATEGORYSPXX.QUERY", "BFPLAT.B2COUT.IMAGE.QUERY", "BFPLAT.B2CIN.IMAGE.UPLOAD",
+                "BFPLAT.B2CIN.IMAGE.DELETE", "BFPLAT.B2COUT.ONSALE.QUERY", "BFPLAT.B2CIN.ONSALE.UPDATE" };
+            for (int i = 0; i < ops.Length; i++)
+            {
+                Api("P" + i, ops[i], "BFPLAT");
+                Permission("P" + i, "MDT", ProgramFixture.StandInUrl + "/data");
+            }
+            App("MDT_TEST", "MDT_SECRET", "U1");
+            Api("PIC", "SAAS.MDT.PIC.UPLOAD", "BFPLAT");
+            Permission("PIC", "MDT_TEST", ProgramFixture.StandInUrl + "/data");
         }
 
         public static void App(string key, string secret, string user)

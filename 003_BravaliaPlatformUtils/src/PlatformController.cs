@@ -36,8 +36,9 @@ namespace Bravalia.Platform.Utils
             string ip = address.IsIPv4MappedToIPv6 ? address.MapToIPv4().ToString() : address.ToString();
             if (sourceApp.IpList.Count > 0 && !sourceApp.IpList.Contains(ip))
                 throw new BravaliaException(BravaliaStatusCode.IpFailed);
-            // files数组置空后签名，与调用方一致
+            // files数组置空后签名，图片上传的file数组同样置空，与调用方一致
             string qm = Regex.Replace(sourceApp.APPSECRET + input + sourceApp.APPSECRET, "\"files\"\\s*:\\s*\\[.+(?=\\])\\]", "\"files\":\"\"", RegexOptions.IgnoreCase);
+            qm = Regex.Replace(qm, "\"file\"\\s*:\\s*\\[[^\\]]*\\]", "\"file\":\"\"", RegexOptions.IgnoreCase);
             if (verifycode != WebRequestUtils.SignMd5(Encoding.UTF8, qm))
                 throw new BravaliaException(BravaliaStatusCode.VerifyFailed);
         }

@@ -708,9 +708,11 @@ namespace SyriBex.Request
                         dic["SAAS_MDT_POS_KEY"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "POSappKey"); ;
                         dic["SAAS_MDT_POS_COMPANY"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "companyCode");
                         dic["BFPOS_URL"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "BFPOSurl");
-                        dic["BFPOS_KEY"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "BFPOSsecret"); ;
-                        dic["BFPOS_SECRET"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "BFPOSappKey"); ;
+                        dic["BFPOS_KEY"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "BFPOSappKey"); ;
+                        dic["BFPOS_SECRET"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "BFPOSsecret"); ;
                         dic["BFSPL_URL"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "spl");
+                        dic["BFSPL_KEY"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "SPLappKey");
+                        dic["BFSPL_SECRET"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "SPLsecret");
                         dic["BFZSJ_URL"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "ERPZSJurl");
                         dic["BFZSJ_KEY"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "ERPZSJappKey"); ;
                         dic["BFZSJ_SECRET"] = Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("MDTWebApiConfig", "ERPZSJsecret"); ;

@@ -67,7 +67,7 @@ namespace SyriBex.Request
                 {
                     dilSize = 0;
                     i++;
-                    filepath = paths + SHDM + "\\" + i + "\\";
+                    filepath = paths + SHDM + "/" + i + "/";
                     if (!Directory.Exists(filepath))
                     {
                         if (filepath != null) Directory.CreateDirectory(filepath);

@@ -22,6 +22,18 @@ namespace ServiceReference {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
     public partial class VipCard {
+        
+        private string cardCodeField;
+        
+        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        public string CardCode {
+            get {
+                return this.cardCodeField;
+            }
+            set {
+                this.cardCodeField = value;
+            }
+        }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("dotnet-svcutil", "1.0.0.1")]
