@@ -1,6 +1,6 @@
 // A small stand-in for the SqlSugar ORM, written for this project's calls only.
-// This file: the queryable interfaces and thin wrappers over QueryCore (arities 1..8).
-// Arities 2..8 were produced by a small script; they differ only in their type parameters.
+// This file: the queryable interfaces and thin wrappers over QueryCore (arities 1, 2, 3, 7 and 8, the ones the callers join with).
+// The joined arities differ only in their type parameters.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -81,69 +81,6 @@ namespace SqlSugar
         public ISugarQueryable<T, T2, T3> OrderBy(Expression<Func<T, T2, T3, object>> expression, OrderByType type = OrderByType.Asc) { Core.AddOrderBy(expression, type); return this; }
         public ISugarQueryable<T, T2, T3> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, object>> expression, OrderByType type = OrderByType.Asc) { if (isOrderBy) Core.AddOrderBy(expression, type); return this; }
         public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, TResult>> expression) => new SugarQueryable<TResult>(Core.WithSelect(expression));
-    }
-
-    public interface ISugarQueryable<T, T2, T3, T4> : ISugarQueryable<T>
-    {
-        ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, T2, T3, T4, bool>> expression);
-        ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, Expression<Func<T, T2, T3, T4, bool>> expression);
-        new ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, string whereString, object parameters = null);
-        ISugarQueryable<T, T2, T3, T4> OrderBy(Expression<Func<T, T2, T3, T4, object>> expression, OrderByType type = OrderByType.Asc);
-        ISugarQueryable<T, T2, T3, T4> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, T4, object>> expression, OrderByType type = OrderByType.Asc);
-        ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, TResult>> expression);
-    }
-
-    internal sealed class SugarQueryable<T, T2, T3, T4> : SugarQueryable<T>, ISugarQueryable<T, T2, T3, T4>
-    {
-        internal SugarQueryable(QueryCore core) : base(core) { }
-        public ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, T2, T3, T4, bool>> expression) { Core.AddWhere(expression); return this; }
-        public ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, Expression<Func<T, T2, T3, T4, bool>> expression) { if (isWhere) Core.AddWhere(expression); return this; }
-        public new ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, string whereString, object parameters = null) { if (isWhere) Core.AddWhereSql(whereString, parameters); return this; }
-        public ISugarQueryable<T, T2, T3, T4> OrderBy(Expression<Func<T, T2, T3, T4, object>> expression, OrderByType type = OrderByType.Asc) { Core.AddOrderBy(expression, type); return this; }
-        public ISugarQueryable<T, T2, T3, T4> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, T4, object>> expression, OrderByType type = OrderByType.Asc) { if (isOrderBy) Core.AddOrderBy(expression, type); return this; }
-        public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, TResult>> expression) => new SugarQueryable<TResult>(Core.WithSelect(expression));
-    }
-
-    public interface ISugarQueryable<T, T2, T3, T4, T5> : ISugarQueryable<T>
-    {
-        ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, T2, T3, T4, T5, bool>> expression);
-        ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, Expression<Func<T, T2, T3, T4, T5, bool>> expression);
-        new ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, string whereString, object parameters = null);
-        ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, T2, T3, T4, T5, object>> expression, OrderByType type = OrderByType.Asc);
-        ISugarQueryable<T, T2, T3, T4, T5> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, T4, T5, object>> expression, OrderByType type = OrderByType.Asc);
-        ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, TResult>> expression);
-    }
-
-    internal sealed class SugarQueryable<T, T2, T3, T4, T5> : SugarQueryable<T>, ISugarQueryable<T, T2, T3, T4, T5>
-    {
-        internal SugarQueryable(QueryCore core) : base(core) { }
-        public ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, T2, T3, T4, T5, bool>> expression) { Core.AddWhere(expression); return this; }
-        public ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, Expression<Func<T, T2, T3, T4, T5, bool>> expression) { if (isWhere) Core.AddWhere(expression); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, string whereString, object parameters = null) { if (isWhere) Core.AddWhereSql(whereString, parameters); return this; }
-        public ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, T2, T3, T4, T5, object>> expression, OrderByType type = OrderByType.Asc) { Core.AddOrderBy(expression, type); return this; }
-        public ISugarQueryable<T, T2, T3, T4, T5> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, T4, T5, object>> expression, OrderByType type = OrderByType.Asc) { if (isOrderBy) Core.AddOrderBy(expression, type); return this; }
-        public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, TResult>> expression) => new SugarQueryable<TResult>(Core.WithSelect(expression));
-    }
-
-    public interface ISugarQueryable<T, T2, T3, T4, T5, T6> : ISugarQueryable<T>
-    {
-        ISugarQueryable<T, T2, T3, T4, T5, T6> Where(Expression<Func<T, T2, T3, T4, T5, T6, bool>> expression);
-        ISugarQueryable<T, T2, T3, T4, T5, T6> WhereIF(bool isWhere, Expression<Func<T, T2, T3, T4, T5, T6, bool>> expression);
-        new ISugarQueryable<T, T2, T3, T4, T5, T6> WhereIF(bool isWhere, string whereString, object parameters = null);
-        ISugarQueryable<T, T2, T3, T4, T5, T6> OrderBy(Expression<Func<T, T2, T3, T4, T5, T6, object>> expression, OrderByType type = OrderByType.Asc);
-        ISugarQueryable<T, T2, T3, T4, T5, T6> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, T4, T5, T6, object>> expression, OrderByType type = OrderByType.Asc);
-        ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, T6, TResult>> expression);
-    }
-
-    internal sealed class SugarQueryable<T, T2, T3, T4, T5, T6> : SugarQueryable<T>, ISugarQueryable<T, T2, T3, T4, T5, T6>
-    {
-        internal SugarQueryable(QueryCore core) : base(core) { }
-        public ISugarQueryable<T, T2, T3, T4, T5, T6> Where(Expression<Func<T, T2, T3, T4, T5, T6, bool>> expression) { Core.AddWhere(expression); return this; }
-        public ISugarQueryable<T, T2, T3, T4, T5, T6> WhereIF(bool isWhere, Expression<Func<T, T2, T3, T4, T5, T6, bool>> expression) { if (isWhere) Core.AddWhere(expression); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5, T6> WhereIF(bool isWhere, string whereString, object parameters = null) { if (isWhere) Core.AddWhereSql(whereString, parameters); return this; }
-        public ISugarQueryable<T, T2, T3, T4, T5, T6> OrderBy(Expression<Func<T, T2, T3, T4, T5, T6, object>> expression, OrderByType type = OrderByType.Asc) { Core.AddOrderBy(expression, type); return this; }
-        public ISugarQueryable<T, T2, T3, T4, T5, T6> OrderByIF(bool isOrderBy, Expression<Func<T, T2, T3, T4, T5, T6, object>> expression, OrderByType type = OrderByType.Asc) { if (isOrderBy) Core.AddOrderBy(expression, type); return this; }
-        public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, T6, TResult>> expression) => new SugarQueryable<TResult>(Core.WithSelect(expression));
     }
 
     public interface ISugarQueryable<T, T2, T3, T4, T5, T6, T7> : ISugarQueryable<T>

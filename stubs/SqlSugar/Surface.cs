@@ -131,15 +131,6 @@ namespace SqlSugar
         public ISugarQueryable<T, T2, T3> Queryable<T, T2, T3>(System.Linq.Expressions.Expression<Func<T, T2, T3, bool>> joinExpression)
             => new SugarQueryable<T, T2, T3>(new QueryCore(this, joinExpression, typeof(T), typeof(T2), typeof(T3)));
 
-        public ISugarQueryable<T, T2, T3, T4> Queryable<T, T2, T3, T4>(System.Linq.Expressions.Expression<Func<T, T2, T3, T4, bool>> joinExpression)
-            => new SugarQueryable<T, T2, T3, T4>(new QueryCore(this, joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4)));
-
-        public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(System.Linq.Expressions.Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression)
-            => new SugarQueryable<T, T2, T3, T4, T5>(new QueryCore(this, joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4), typeof(T5)));
-
-        public ISugarQueryable<T, T2, T3, T4, T5, T6> Queryable<T, T2, T3, T4, T5, T6>(System.Linq.Expressions.Expression<Func<T, T2, T3, T4, T5, T6, bool>> joinExpression)
-            => new SugarQueryable<T, T2, T3, T4, T5, T6>(new QueryCore(this, joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4), typeof(T5), typeof(T6)));
-
         public ISugarQueryable<T, T2, T3, T4, T5, T6, T7> Queryable<T, T2, T3, T4, T5, T6, T7>(System.Linq.Expressions.Expression<Func<T, T2, T3, T4, T5, T6, T7, bool>> joinExpression)
             => new SugarQueryable<T, T2, T3, T4, T5, T6, T7>(new QueryCore(this, joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4), typeof(T5), typeof(T6), typeof(T7)));
 
