@@ -1,7 +1,9 @@
 using System;
+using Bravalia.Platform.Dao;
 using Bravalia.Platform.DbUtils;
 using Bravalia.Platform.Utils;
 using Newtonsoft.Json.Linq;
+using SqlSugar;
 using Xunit;
 
 namespace BackEnd.Tests
@@ -51,6 +53,7 @@ namespace BackEnd.Tests
             DbContext.Initialize();
             Assert.Equal(2, ServiceUtils.Utils.GetAppChannelInfo("M1").Count);
             Assert.Equal("ELM_APPID", ServiceUtils.Utils.GetAppChannelInfo("M1", BravaliaPlatChannel.ELM).CHANNEL_APPID);
+            Assert.Null(ServiceUtils.Utils.GetAppChannelInfo("M1", BravaliaPlatChannel.KouBei));
         }
 
         [Fact]
@@ -60,6 +63,29 @@ namespace BackEnd.Tests
             DbContext company = DbContext.GetDbContext("C001");
             Assert.Equal(1, company.UseTran(db => new LOGIN_COMPANY { COMPANY = "TRAN_OK" }.Insert(db)));
             Assert.Single(new LOGIN_COMPANY().Query(company.GetInstance()).Where(c => c.COMPANY == "TRAN_OK").ToList());
+        }
+
+        [Fact]
+        public void TableClassesWriteTheirOwnTables()
+        {
+            DbContext.Initialize();
+            SqlSugarClient db = DbContext.GetDbContext("C001").GetInstance();
+            long hyid = DateTime.Now.Ticks;
+            Assert.Equal(1, new HYXX_PLAT_SHOP { HYID = hyid }.Insert(db));
+            Assert.Single(new HYXX_PLAT_SHOP().Query(db).Where(s => s.HYID == hyid).ToList());
+            Assert.Equal(1, new HYXX_SHOP_CHANNEL { HYID = hyid, COMPANY = "C001", CRMHYID = "7", CHANNEL_CODE = "1" }.Insert(db));
+            Assert.Single(new HYXX_SHOP_CHANNEL().Query(db).Where(s => s.HYID == hyid).ToList());
+            LOGIN_USER user = new LOGIN_USER { ID = "U" + hyid, COMPANY = "C001" };
+            user.Insert(db);
+            user.COMPANY = "C002";
+            Assert.Equal(1, user.Update(db));
+            Assert.Equal(1, user.Delete(db));
+        }
+
+        [Fact]
+        public void SetApiInfoTakesAnApiWithNoPermission()
+        {
+            new SyriBex.MDTService().SetApiInfo(new BravaliaApiInfo(), null);
         }
 
         [Fact]

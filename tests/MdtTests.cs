@@ -32,6 +32,8 @@ namespace BackEnd.Tests
         {
             JObject answer = JObject.Parse(ProgramFixture.PostMdt("BFPLAT.MDT.AREALIST.QUERY", "{\"data\":{}}", "WRONG"));
             Assert.Equal((int)BravaliaStatusCode.WebApiVerifycodeInvalid, (int)answer["RetCode"]);
+            answer = JObject.Parse(ProgramFixture.PostMdt("BFPLAT.BFLIB.FILE.UPLOAD", "{\"sysid\":\"999\",\"data\":{}}", "WRONG"));
+            Assert.Equal((int)BravaliaStatusCode.WebApiVerifycodeInvalid, (int)answer["RetCode"]);
         }
     }
 }

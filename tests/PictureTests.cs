@@ -38,6 +38,10 @@ namespace BackEnd.Tests
             JObject answer = PostForm("/api/Picture", "{\"m_AuthId\":\"" + authId + "\",\"token\":\"T1\",\"INX\":\"1\",\"productCode\":\"P1\",\"Type\":\"2\"}");
             Assert.Equal("调用成功", (string)answer["retMsg"]);
             Assert.Contains(ProgramFixture.Output, line => line.StartsWith("POST /data?") && line.Contains("\"file\":[\"" + Convert.ToBase64String(m_image) + "\"],\"productCode\":\"P1\""));
+            // C002's platform app may call only from another address: the gateway refuses the upload.
+            authId = MDTCommonFun.DesEncrypt("C002", ConfigHelper.GetAppSetting("PZConfig", "key"));
+            answer = PostForm("/api/Picture", "{\"m_AuthId\":\"" + authId + "\",\"token\":\"T1\",\"INX\":\"1\",\"productCode\":\"P2\",\"Type\":\"2\"}");
+            Assert.Equal("调用失败", (string)answer["retMsg"]);
         }
     }
 }

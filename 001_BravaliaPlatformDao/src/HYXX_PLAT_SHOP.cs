@@ -4,10 +4,10 @@ using SqlSugar;
 namespace Bravalia.Platform.Dao
 {
 	/// <summary>
-	/// Maps to table hyxx_plat_shop; the base type argument is APP_PERMISSION.
+	/// Maps to table hyxx_plat_shop.
 	/// </summary>
 	[SugarTable("hyxx_plat_shop")]
-    public class HYXX_PLAT_SHOP : BaseDao<APP_PERMISSION>
+    public class HYXX_PLAT_SHOP : BaseDao<HYXX_PLAT_SHOP>
 	{
 		/// <summary>
 		/// An empty public constructor lets SqlSugar create rows while reading.

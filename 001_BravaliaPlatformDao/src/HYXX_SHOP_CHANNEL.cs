@@ -4,11 +4,10 @@ using SqlSugar;
 namespace Bravalia.Platform.Dao
 {
 	/// <summary>
-	/// Maps to table hyxx_shop_channel; the base type argument is HYXX_PLATFORM, and CHANNEL_CODE
-	/// is a string here.
+	/// Maps to table hyxx_shop_channel; CHANNEL_CODE is a string here.
 	/// </summary>
 	[SugarTable("hyxx_shop_channel")]
-    public class HYXX_SHOP_CHANNEL : BaseDao<HYXX_PLATFORM>
+    public class HYXX_SHOP_CHANNEL : BaseDao<HYXX_SHOP_CHANNEL>
 	{
 		/// <summary>
 		/// An empty public constructor lets SqlSugar create rows while reading.

@@ -21,6 +21,7 @@ namespace Bravalia.Platform.Dao
 		/// Default:
 		/// Nullable:False
 		/// </summary>
+		[SugarColumn(IsPrimaryKey = true)]
 		public string ID {get;set;}
 
 		public string COMPANY {get;set;}

@@ -22,9 +22,7 @@ namespace Bravalia.Platform.Utils
         protected override Assembly Load(AssemblyName assemblyName)
         {
             var deps = DependencyContext.Default;
-            // Contains matches substrings, so a library whose name merely includes the requested
-            // name also counts as a match.
-            var res = deps.CompileLibraries.Where(x=>x.Name.Contains(assemblyName.Name)).ToList();
+            var res = deps.CompileLibraries.Where(x=>string.Equals(x.Name, assemblyName.Name, StringComparison.OrdinalIgnoreCase)).ToList();
             if (res.Count > 0)
             {
                 

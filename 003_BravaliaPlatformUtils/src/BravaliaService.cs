@@ -168,11 +168,9 @@ namespace Bravalia.Platform.Utils
             AppKey = api.APPKEY;
             // The semaphore comes from the per-caller permission, so the concurrency cap applies
             // to each caller separately.
-            ApiLocker = permission.SemaLocker;
-            OriginUrl = permission.URL;
-            Version = permission.VERSION;
-            // The null check here runs only after permission has already been dereferenced on the
-            // lines above.
+            ApiLocker = permission?.SemaLocker;
+            OriginUrl = permission?.URL;
+            Version = permission?.VERSION;
             Addition = permission == null ? string.Empty : permission.ADDITIONAL;
         }
 

@@ -105,6 +105,7 @@ namespace Bravalia.Platform.Utils
                 List<LOGIN_USER> login_users = new List<LOGIN_USER>();
                 List<LOGIN_COMPANY> companys = new List<LOGIN_COMPANY>();
                 List<APIJSONRULE> apijsonrule = new List<APIJSONRULE>();
+                Dictionary<string, BravaliaAppInfo> appInfoList = null;
 
                 // The module scan runs in parallel with the database reads; both must finish
                 // before service types are assigned.
@@ -183,9 +184,9 @@ namespace Bravalia.Platform.Utils
                 //app
                 Task t_tmp_app = Task.Factory.StartNew(() =>
                 { 
-                    // The new dictionary replaces the cached one in a single assignment; a
-                    // duplicate APPKEY makes ToDictionary throw and keeps the old value.
-                    m_appInfoList = new BravaliaAppInfo().Query(CurrentDbContext.GetInstance())
+                    // The new dictionary replaces the cached one in a single assignment once its
+                    // apps and APIs are filled; a duplicate APPKEY makes ToDictionary throw and keeps the old value.
+                    appInfoList = new BravaliaAppInfo().Query(CurrentDbContext.GetInstance())
                     .Select(row => new BravaliaAppInfo
                     {
                         APPKEY = row.APPKEY,
@@ -205,7 +206,7 @@ namespace Bravalia.Platform.Utils
                         throw ex.InnerException;
                     }
 
-                    foreach (var app in m_appInfoList.Values)
+                    foreach (var app in appInfoList.Values)
                     {
                         //读取配置下的所有api信息
                         app.ApiList = apilist.FindAll(api => api.APPKEY == app.APPKEY).ToDictionary(api => api.APINAME);
@@ -234,6 +235,7 @@ namespace Bravalia.Platform.Utils
                 ts.Add(t_tmp_auths);
                 ts.Add(t_tmp_app);
                 Task.WaitAll(ts.ToArray());
+                m_appInfoList = appInfoList;
             }
             catch (AggregateException ex)
             {
@@ -276,7 +278,7 @@ namespace Bravalia.Platform.Utils
             {
                 List<BravaliaAppChannel> appChannels = GetAppChannelInfo(platMerchantId);
                 if (appChannels != null && appChannels.Count > 0)
-                    result = appChannels.Single(con => con.ID == platMerchantId && con.CHANNEL_CODE == (int)bravaliaPlatChannel);
+                    result = appChannels.SingleOrDefault(con => con.ID == platMerchantId && con.CHANNEL_CODE == (int)bravaliaPlatChannel);
             }
             catch (AggregateException ex)
             {

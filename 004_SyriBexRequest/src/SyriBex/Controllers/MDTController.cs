@@ -44,7 +44,7 @@ namespace SyriBex.Controllers
         private string VerifyInput(string appKey, string verifycode, string input, bool isRequest, string op)
         {
             string secret = ConfigHelper.GetAppSetting("MDTWebApiConfig", "AppSecret");
-            if (op != "BFPLAT.BFLIB.FILE.UPLOAD" && isRequest && !verifycode.Equals(ComputMD5(secret + input + secret)))
+            if (isRequest && !verifycode.Equals(ComputMD5(secret + input + secret)))
                 throw new BravaliaException(BravaliaStatusCode.WebApiVerifycodeInvalid);
             return ComputMD5(secret + input + secret);
         }

@@ -97,6 +97,8 @@ namespace SyriBex.Controllers
                         log.Info("datas--" + datas);
                         log.Info("url--" + url);
                         string s = mm.PostRequestData(url, datas, time, true);
+                        if ((int)JObject.Parse(s)["RetCode"] != 0)
+                            throw new Exception(s);
                     }
                 }
             }

@@ -103,6 +103,8 @@ namespace SyriBex.Controllers
                         #endregion
                         var resultCheck = commonFun.BFPLATService(commonFun.ObjectToJSON<IMAGE>(_bifilelist), _jsonobj["token"].ToString(), _uri, timeout, _jsonobj["m_AuthId"].ToString(), commonFun.ObjectToJSON<IMAGE>(_getUrlImage));
                         log.Info("resultCheck--" + commonFun.ObjectToJSON(resultCheck));
+                        if (resultCheck.RetCode != Bravalia.Platform.Utils.BravaliaStatusCode.Sucess)
+                            throw new Exception(resultCheck.RetMsg);
                     }
                 }
             }
