@@ -58,19 +58,17 @@ namespace SyriBex.Request
 
                 foreach (var v in gp)
                 {
-                    // DataTable.Select filters on KEY_CHANGE only, with the value placed inside
-                    // quotes in the filter expression.
-                    DataRow[] drrow = dt.Select("KEY_CHANGE='" + v.KEY_CHANGE + "'");
+                    // DataTable.Select filters on the pair, with the values placed inside quotes in
+                    // the filter expression.
+                    DataRow[] drrow = dt.Select("MODULEID='" + v.MODULEID + "' AND KEY_CHANGE='" + v.KEY_CHANGE + "'");
                     results r = new results();
-                    // MODULEID is echoed from the request rather than read from the row. It is
-                    // null when the request left it out.
-                    r.MODULEID = j["MODULEID"];
+                    r.MODULEID = v.MODULEID;
                     r.KEY_CHANGE = v.KEY_CHANGE;
                     r.ITEMS = new List<ITEM>();
                     foreach (DataRow drr in drrow)
                     {
                         ITEM it = new ITEM();
-                        it.MODULEID = j["MODULEID"];
+                        it.MODULEID = v.MODULEID;
                         it.KEY_CHANGE = v.KEY_CHANGE;
                         it.KEY_VALUES = drr["KEY_VALUE"];
                         it.KEY_TYPE = drr["KEY_TYPE"];
