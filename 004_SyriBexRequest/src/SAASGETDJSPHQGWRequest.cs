@@ -40,6 +40,11 @@ namespace SyriBex.Request
                 var result = split.GetDJSPHQGWAsync(getDJSPHQGWRequest);
                 result.Wait();//阻塞当前线程，直到结果返回。
                 task = JObject.Parse(result.Result.Body.GetDJSPHQGWResult);
+                if (Convert.ToInt32(task["SuccFlag"]) != 0)
+                {
+                    log.Debug(OP_METHOD + "失败---");
+                    return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.ERROR, RetMsg = task["ErrorMsg"].ToString(), Data = task["BackObject"] };
+                }
                 
                 log.Debug(OP_METHOD + "成功---");
                 return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OK, RetMsg = "调用成功", Data = task["BackObject"] };

@@ -11,7 +11,8 @@ static class Soap
     static readonly XNamespace Envelope = "http://schemas.xmlsoap.org/soap/envelope/";
     static readonly XNamespace Tempuri = "http://tempuri.org/";
 
-    // SPL: <XResult> holds {"SuccFlag":0,"ErrorMsg":"","BackObject":{<the request's fields>}}.
+    // SPL: <XResult> holds {"SuccFlag":0,"ErrorMsg":"","BackObject":{<the request's fields>}}; a field
+    // valued "fail:<message>" gets SuccFlag 1 and that message as ErrorMsg.
     // CRM (a CrmSoapHeader in the header): <XResult>true</XResult><msg>ok</msg>, and for a card asked for
     // (condValue) a <vipCard> with that card code.
     public static Task Answer(HttpContext context, string body)
@@ -25,7 +26,8 @@ static class Soap
             JsonObject fields = new JsonObject();
             foreach (XElement field in request.Elements())
                 fields[field.Name.LocalName] = field.Value;
-            response.Add(new XElement(Tempuri + op + "Result", new JsonObject { ["SuccFlag"] = 0, ["ErrorMsg"] = "", ["BackObject"] = fields }.ToJsonString()));
+            string failure = request.Elements().Select(field => field.Value).FirstOrDefault(value => value.StartsWith("fail:"));
+            response.Add(new XElement(Tempuri + op + "Result", new JsonObject { ["SuccFlag"] = failure == null ? 0 : 1, ["ErrorMsg"] = failure?.Substring(5) ?? "", ["BackObject"] = fields }.ToJsonString()));
         }
         else
         {
