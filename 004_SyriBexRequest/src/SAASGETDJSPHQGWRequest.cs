@@ -31,7 +31,7 @@ namespace SyriBex.Request
                 BasicHttpBinding Binding = new BasicHttpBinding();
                 Binding.MaxReceivedMessageSize = 2147483647;
                 EndpointAddress PointAddre = new EndpointAddress(ConfigHelper.GetAppSetting("MDTWebApiConfig", "spl") + "?OP=GetDJSPHQGW");
-                ChannelFactory<SPLCWebServiceSoap> ServiceChannelFactory = new ChannelFactory<SPLCWebServiceSoap>(Binding, PointAddre);
+                using ChannelFactory<SPLCWebServiceSoap> ServiceChannelFactory = new ChannelFactory<SPLCWebServiceSoap>(Binding, PointAddre);
                 SPLCWebServiceSoap split = ServiceChannelFactory.CreateChannel();
                 GetDJSPHQGWRequestBody getDJSPHQGWRequestBody = new GetDJSPHQGWRequestBody();                
                 getDJSPHQGWRequestBody.ID = (task["ID"]).ToString();

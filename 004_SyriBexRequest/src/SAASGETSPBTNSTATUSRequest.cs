@@ -33,7 +33,7 @@ namespace SyriBex.Request
                     var Secret = pz["BFSPL_SECRET"];
                     var Key = pz["BFSPL_KEY"];
                     EndpointAddress endpoints = new EndpointAddress(URL + "?OP=getSPBtnStatus");
-                    ChannelFactory<ServiceReference1.SPLCWebServiceSoap> channelFactory = new ChannelFactory<ServiceReference1.SPLCWebServiceSoap>(binding, endpoints);
+                    using ChannelFactory<ServiceReference1.SPLCWebServiceSoap> channelFactory = new ChannelFactory<ServiceReference1.SPLCWebServiceSoap>(binding, endpoints);
                     ServiceReference1.SPLCWebServiceSoap channel = channelFactory.CreateChannel();
                     //查询条件
 

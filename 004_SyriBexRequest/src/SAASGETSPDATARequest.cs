@@ -32,7 +32,7 @@ namespace SyriBex.Request
                     var Secret = pz["BFSPL_SECRET"];
                     var Key = pz["BFSPL_KEY"];
                     EndpointAddress endpoints = new EndpointAddress(URL + "?OP=getSPData");
-                    ChannelFactory<ServiceReference1.SPLCWebServiceSoap> channelFactory = new ChannelFactory<ServiceReference1.SPLCWebServiceSoap>(binding, endpoints);
+                    using ChannelFactory<ServiceReference1.SPLCWebServiceSoap> channelFactory = new ChannelFactory<ServiceReference1.SPLCWebServiceSoap>(binding, endpoints);
                     ServiceReference1.SPLCWebServiceSoap channel = channelFactory.CreateChannel();
                     //查询条件
                     ServiceReference1.getSPDataRequestBody requestaa = new ServiceReference1.getSPDataRequestBody();

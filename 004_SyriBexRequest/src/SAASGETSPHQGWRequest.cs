@@ -31,7 +31,7 @@ namespace SyriBex.Request
                 BasicHttpBinding Binding = new BasicHttpBinding();
                 Binding.MaxReceivedMessageSize = 2147483647;
                 EndpointAddress PointAddre = new EndpointAddress(ConfigHelper.GetAppSetting("MDTWebApiConfig", "spl") + "?OP=GetSPHQGW");
-                ChannelFactory<SPLCWebServiceSoap> ServiceChannelFactory = new ChannelFactory<SPLCWebServiceSoap>(Binding, PointAddre);
+                using ChannelFactory<SPLCWebServiceSoap> ServiceChannelFactory = new ChannelFactory<SPLCWebServiceSoap>(Binding, PointAddre);
                 SPLCWebServiceSoap split = ServiceChannelFactory.CreateChannel();
                 GetSPHQGWRequestBody getSPHQGWRequestBody = new GetSPHQGWRequestBody();
                 getSPHQGWRequestBody.ID = (task["ID"]).ToString();
