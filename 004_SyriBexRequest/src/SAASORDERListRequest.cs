@@ -61,7 +61,7 @@ namespace SyriBex.Request
 
 
                 string sql =
-                    " select * FROM (select rownum YM, Z.* FROM (";
+                    " select * FROM (select dense_rank() over (order by Z.orderNum, Z.SKTNO, Z.JLBH) YM, Z.* FROM (";
                 sql = sql + "(select A.LSH orderNum, (select LSH from POS_DDHL where SKTNO = L.SKTNO_OLD and JLBH = L.JLBH_OLD) orderOriginalNum, B.DELIVERYTYPE deliveryType, L.JYSJ orderTime, decode(sign(L.XSJE), 1, 0, 1) orderType, L.JYSJ paymentTime, avg(L.XSJE) totalAmount, (select sum(XSSL) from XSJLC where SKTNO = L.SKTNO and JLBH = L.JLBH) totalCount,L.STATUS status,X.SP_ID goodsId,X.SPCODE goodsCode,X.NAME goodsName,C.XSSL count,C.LSDJ price,C.XSJE saleAmount,X.URL imgUrl,L.SKTNO,L.JLBH  from POS_DDHL A,XSJL L, XSJL_DELIVERY B,XSJLC C, SPXX X,B2C_MDDY Y where A.SKTNO = L.SKTNO and A.JLBH = L.JLBH and B.SKTNO = L.SKTNO and B.JLBH = L.JLBH and C.SKTNO = L.SKTNO and C.JLBH = L.JLBH and C.SP_ID = X.SP_ID  and L.SKTNO=Y.SKTNO";
 
 
