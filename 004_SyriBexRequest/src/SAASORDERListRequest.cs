@@ -138,7 +138,7 @@ namespace SyriBex.Request
                 {
                     sql = sql + " and X.HH like '%" + SqlText(json["spuNo"]) + "%'" ;
                 }
-                sql += " group by A.LSH,B.DELIVERYTYPE,L.JYSJ,decode(sign(L.XSJE),1,0,1) ,L.STATUS,L.SKTNO_OLD,L.JLBH_OLD,X.SP_ID,X.SPCODE,X.NAME,C.XSSL,C.LSDJ,C.XSJE,X.URL,L.SKTNO,L.JLBH) UNION ";
+                sql += " group by A.LSH,B.DELIVERYTYPE,L.JYSJ,decode(sign(L.XSJE),1,0,1) ,L.STATUS,L.SKTNO_OLD,L.JLBH_OLD,X.SP_ID,X.SPCODE,X.NAME,C.XSSL,C.LSDJ,C.XSJE,C.INX,X.URL,L.SKTNO,L.JLBH) UNION ALL ";
                 sql += " (select A.LSH orderNum, (select LSH from POS_DDHL where SKTNO = L.SKTNO_OLD and JLBH = L.JLBH_OLD) orderOriginalNum, B.DELIVERYTYPE deliveryType, L.JYSJ orderTime, decode(sign(L.XSJE), 1, 0, 1) orderType, L.JYSJ paymentTime, avg(L.XSJE) totalAmount, (select sum(XSSL) from SKTXSJLC where SKTNO = L.SKTNO and JLBH = L.JLBH) totalCount,L.STATUS status,X.SP_ID goodsId,X.SPCODE goodsCode,X.NAME goodsName,C.XSSL count,C.LSDJ price,C.XSJE saleAmount,X.URL imgUrl,L.SKTNO,L.JLBH  from POS_DDHL A,SKTXSJL L, SKTXSJL_DELIVERY B,SKTXSJLC C, SPXX X,B2C_MDDY Y where A.SKTNO = L.SKTNO and A.JLBH = L.JLBH and B.SKTNO = L.SKTNO and B.JLBH = L.JLBH and C.SKTNO = L.SKTNO and C.JLBH = L.JLBH and C.SP_ID = X.SP_ID and L.SKTNO = Y.SKTNO";
                 if (json.Property("orderNum") != null && json["orderNum"].ToString() != "")
                 {
@@ -213,7 +213,7 @@ namespace SyriBex.Request
                 {
                     sql = sql + " and X.HH like '%" + SqlText(json["spuNo"]) + "%'";
                 }
-                sql += " group by A.LSH,B.DELIVERYTYPE,L.JYSJ,decode(sign(L.XSJE),1,0,1) ,L.STATUS,L.SKTNO_OLD,L.JLBH_OLD,X.SP_ID,X.SPCODE,X.NAME,C.XSSL,C.LSDJ,C.XSJE,X.URL,L.SKTNO,L.JLBH) ORDER BY orderNum) Z) ";
+                sql += " group by A.LSH,B.DELIVERYTYPE,L.JYSJ,decode(sign(L.XSJE),1,0,1) ,L.STATUS,L.SKTNO_OLD,L.JLBH_OLD,X.SP_ID,X.SPCODE,X.NAME,C.XSSL,C.LSDJ,C.XSJE,C.INX,X.URL,L.SKTNO,L.JLBH) ORDER BY orderNum) Z) ";
                 if (pageSize != 0 && pageNo != 0)
                 {
                     sql =sql+ " WHERE YM BETWEEN " + ((pageSize * (pageNo-1))+1) + " AND " + (pageSize * pageNo);
