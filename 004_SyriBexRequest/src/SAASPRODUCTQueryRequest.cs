@@ -87,7 +87,7 @@ namespace SyriBex.Request
                 {
                     sql += " AND A.MIN_LSDJ <= " + SqlValue.Number(d["ToPrice"]);
                 }
-                sql += " )Z) WHERE YM BETWEEN " + (pageSize * (pageNo-1)+1) +" AND "+ pageSize*pageNo;
+                sql += " ORDER BY A.SP_ID )Z) WHERE YM BETWEEN " + (pageSize * (pageNo-1)+1) +" AND "+ pageSize*pageNo;
                 DataTable dt = MDTCommonFun.Table(db, sql, OP_METHOD);
                 foreach (DataRow dr in dt.Rows)
                 {
