@@ -326,6 +326,7 @@ namespace SyriBex.Request
     public class SAASQTZKDSQDSAVECWRequest : MDTRequest
     {
         private readonly string OP_METHOD = "SAAS.MDT.QTZKDSQD.SAVE.CW";
+        private static readonly object lockObj = new object();
         public object data;
         public override string GetApiName()
         {
@@ -347,23 +348,29 @@ namespace SyriBex.Request
                     oradb = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
 
                 MDTCommonFun commonFun = new MDTCommonFun();
-                //====================================获取流水号
-                sql = " SELECT MAX(JLBH+1) FROM QTZKD_SQD WHERE FDBH=" + QTZKDSQDSqlText.Number(UserMessage["store"]);
-                DataTable dtlsh = MDTCommonFun.Table(oradb, sql, OP_METHOD);
-                string jlbh = dtlsh.Rows[0][0].ToString();
-
-                //====================================保存新的单子
-                sql = " INSERT INTO QTZKD_SQD (JLBH,FDBH,DEPTID,YXQ_S,YXQ_E,ZKLX,ZKTYPE,DJR,DJRMC,DJSJ,STATUS,BZ,DJRDM) VALUES ("
-                    + jlbh + "," + QTZKDSQDSqlText.Number(UserMessage["store"]) + "," + QTZKDSQDSqlText.Number(UserMessage["dept"]) + ",TO_DATE('" + QTZKDSQDSqlText.Escape(UserMessage["StartTimeYXQ"]) + "','YYYY-MM-DD'),TO_DATE('" + QTZKDSQDSqlText.Escape(UserMessage["endTimeYXQ"]) + "','YYYY-MM-DD')," + QTZKDSQDSqlText.Number(UserMessage["zklxType"]) + "," + QTZKDSQDSqlText.Number(UserMessage["zkType"]) + "," + QTZKDSQDSqlText.Number(UserMessage["djrPersonId"]) + ",'" + QTZKDSQDSqlText.Escape(UserMessage["djrPersonName"]) + "',SYSDATE,0,'" + QTZKDSQDSqlText.Escape(UserMessage["remark"]) + "','" + QTZKDSQDSqlText.Escape(UserMessage["djrPersonCode"]) + "');";
-
-                JArray ContractList = JArray.Parse(UserMessage["contractList"].ToString());
-                foreach (JToken jt in ContractList)
+                string jlbh;
+                int count;
+                // One save at a time takes the next number and inserts it.
+                lock (lockObj)
                 {
-                    sql = sql + " INSERT INTO QTZKD_SQDITEM (JLBH,HTH,ZKSJ) VALUES (" + jlbh + "," + QTZKDSQDSqlText.Number(jt["contractId"]) + "," + QTZKDSQDSqlText.Number(jt["discount"]) + ");";
-                }
-                sql = " begin " + sql + " end;";
+                    //====================================获取流水号
+                    sql = " SELECT NVL(MAX(JLBH+1),1) FROM QTZKD_SQD";
+                    DataTable dtlsh = MDTCommonFun.Table(oradb, sql, OP_METHOD);
+                    jlbh = dtlsh.Rows[0][0].ToString();
 
-                int count = MDTCommonFun.ExecuteNonQuery(oradb, sql, OP_METHOD);
+                    //====================================保存新的单子
+                    sql = " INSERT INTO QTZKD_SQD (JLBH,FDBH,DEPTID,YXQ_S,YXQ_E,ZKLX,ZKTYPE,DJR,DJRMC,DJSJ,STATUS,BZ,DJRDM) VALUES ("
+                        + jlbh + "," + QTZKDSQDSqlText.Number(UserMessage["store"]) + "," + QTZKDSQDSqlText.Number(UserMessage["dept"]) + ",TO_DATE('" + QTZKDSQDSqlText.Escape(UserMessage["StartTimeYXQ"]) + "','YYYY-MM-DD'),TO_DATE('" + QTZKDSQDSqlText.Escape(UserMessage["endTimeYXQ"]) + "','YYYY-MM-DD')," + QTZKDSQDSqlText.Number(UserMessage["zklxType"]) + "," + QTZKDSQDSqlText.Number(UserMessage["zkType"]) + "," + QTZKDSQDSqlText.Number(UserMessage["djrPersonId"]) + ",'" + QTZKDSQDSqlText.Escape(UserMessage["djrPersonName"]) + "',SYSDATE,0,'" + QTZKDSQDSqlText.Escape(UserMessage["remark"]) + "','" + QTZKDSQDSqlText.Escape(UserMessage["djrPersonCode"]) + "');";
+
+                    JArray ContractList = JArray.Parse(UserMessage["contractList"].ToString());
+                    foreach (JToken jt in ContractList)
+                    {
+                        sql = sql + " INSERT INTO QTZKD_SQDITEM (JLBH,HTH,ZKSJ) VALUES (" + jlbh + "," + QTZKDSQDSqlText.Number(jt["contractId"]) + "," + QTZKDSQDSqlText.Number(jt["discount"]) + ");";
+                    }
+                    sql = " begin " + sql + " end;";
+
+                    count = MDTCommonFun.ExecuteNonQuery(oradb, sql, OP_METHOD);
+                }
                 if (count == 0)
                 {
                     log.Debug(OP_METHOD + "执行成功");
