@@ -99,9 +99,8 @@ namespace SyriBex.Request
                 #region   POS销售
                 sql = " select * FROM (select rownum YM, Z.* FROM (";
                 sql += @" select ";
-                // These sums have no NVL, so with no earlier records they come back as DBNull, and
-                // Convert.ToDecimal in the merge below throws.
-                sql += @"sum(decode(B.YWLX,10,1,36,1,0)*B.SL) saleqty,sum(decode(B.YWLX,30,1,36,1,32,1,29,1,0)*B.JE) saleamount,sum(decode(B.YWLX,32,1,29,1,0)*B.JE) couponamount from SPJXCR A,SPJXCR_XM B, SPXX_MC M, SPXX X ,SPFL F, SPSB SB,BM BM  where  A.ID = B.ID AND A.FDBH = M.MCID and A.SP_ID = M.SP_ID AND M.SP_ID = X.SP_ID And X.SPFL = F.SPFL AND X.SB = SB.SBID AND BM.DEPTID=A.DEPTID ";
+                // NVL makes these sums 0 when there are no earlier records.
+                sql += @"NVL(sum(decode(B.YWLX,10,1,36,1,0)*B.SL),0) saleqty,NVL(sum(decode(B.YWLX,30,1,36,1,32,1,29,1,0)*B.JE),0) saleamount,NVL(sum(decode(B.YWLX,32,1,29,1,0)*B.JE),0) couponamount from SPJXCR A,SPJXCR_XM B, SPXX_MC M, SPXX X ,SPFL F, SPSB SB,BM BM  where  A.ID = B.ID AND A.FDBH = M.MCID and A.SP_ID = M.SP_ID AND M.SP_ID = X.SP_ID And X.SPFL = F.SPFL AND X.SB = SB.SBID AND BM.DEPTID=A.DEPTID ";
                 sql = sql + " AND M.HTH IN (" + SqlText.List(res["ContractId"].ToString()) + ") AND A.RQ<>TRUNC(SYSDATE) ";
                 //门店编码判断
                 string s_deptK = "";
@@ -154,16 +153,15 @@ namespace SyriBex.Request
                     {
                         for (int i = 0; i < dt1.Rows.Count; i++)
                         {
-                            // Column 1 here is saleqty, not a key, so the two totals are merged
-                            // only when their quantities are equal as text. Otherwise both rows
-                            // are returned.
-                            if (r[1].ToString() == dt1.Rows[i][1].ToString())
+                            // Each source gives one total row, numbered 1 in column 0, so the
+                            // two totals are merged.
+                            if (r[0].ToString() == dt1.Rows[i][0].ToString())
                             {
                                 // Adds today's totals into the earlier totals, for example 5 + 3 =
                                 // 8.
+                                r[1] = Convert.ToDecimal(r[1]) + Convert.ToDecimal(dt1.Rows[i][1]);
                                 r[2] = Convert.ToDecimal(r[2]) + Convert.ToDecimal(dt1.Rows[i][2]);
                                 r[3] = Convert.ToDecimal(r[3]) + Convert.ToDecimal(dt1.Rows[i][3]);
-                                r[4] = Convert.ToDecimal(r[4]) + Convert.ToDecimal(dt1.Rows[i][4]);
                                 dt1.Rows.Remove(dt1.Rows[i]);
                             }
                         }
@@ -173,7 +171,7 @@ namespace SyriBex.Request
                 #endregion
 
                 #region 剩余今日销售数据
-                // An unmatched today total is returned as a second row next to the earlier total.
+                // A today total left unmatched (no earlier total row was read) is returned on its own.
                 foreach (DataRow r in dt1.Rows)
                 {
                     dt.ImportRow(r);
