@@ -173,10 +173,7 @@ namespace SyriBex.Request
                         sql += @" select  '('||SB.SBID ||')'||SB.NAME Content ";
                         break;
                     default:
-                        // Unlike the other cases this default selects A.JZRQ while grouping by
-                        // A.RQ, so a srchtype outside 1 to 5 reaches this query with mismatched
-                        // columns.
-                        sql += " select  A.JZRQ Content ";
+                        sql += " select  A.RQ Content ";
                         break;
                 }
                 // decode picks which business types count as quantity, amount or coupon. A type
@@ -241,9 +238,8 @@ namespace SyriBex.Request
                         sql += " Group by  A.RQ ";
                         break;
                 }
-                // The ordering sits inside the ROWNUM query, so pages follow the date order.
-                // Grouping by anything other than date still orders by A.RQ.
-                sql += @" order by A.RQ";
+                // The ordering sits inside the ROWNUM query, so pages follow the group order.
+                sql += @" order by Content";
                 sql += ")Z)  ";
                 // Each source is paged on its own, so a merged page can hold up to twice pageSize
                 // rows.
