@@ -55,8 +55,8 @@ namespace SyriBex.Request
                 #region   今日销售
                 if (KS)
                 {
-                    // ROWNUM is taken over the grouped inner query so the outer WHERE can page on
-                    // YM.
+                    // ROWNUM is taken over the grouped inner query, so column 0 is YM as in the
+                    // query of the earlier records.
                     sql = " select * FROM (select rownum YM, Z.* FROM (";
                     // Any unknown srchtype falls back to grouping by date.
                     switch (res["srchtype"].ToString())
@@ -142,12 +142,6 @@ namespace SyriBex.Request
                             break;
                     }
                     sql += ")Z)  ";
-                    // A pageSize or pageNo of 0 turns paging off and returns every group.
-                    if (PageSize != 0 && PageNo != 0)
-                    {
-                        // Page 3 with size 10 keeps YM 21 to 30.
-                        sql = sql + @" WHERE YM BETWEEN " + (PageSize * (PageNo - 1) + 1) + " AND " + PageSize * PageNo;
-                    }
                     dt1 = MDTCommonFun.Table(TDB, sql, OP_METHOD);
 
                 }
@@ -241,9 +235,10 @@ namespace SyriBex.Request
                 // The ordering sits inside the ROWNUM query, so pages follow the group order.
                 sql += @" order by Content";
                 sql += ")Z)  ";
-                // Each source is paged on its own, so a merged page can hold up to twice pageSize
-                // rows.
-                if (PageSize != 0 && PageNo != 0)
+                // A pageSize or pageNo of 0 turns paging off and returns every group. Page 3 with
+                // size 10 keeps YM 21 to 30. When today's groups are merged in, the merged groups
+                // are paged instead.
+                if (!KS && PageSize != 0 && PageNo != 0)
                 {
                     sql = sql + @" WHERE YM BETWEEN " + (PageSize * (PageNo - 1) + 1) + " AND " + PageSize * PageNo;
                 }
@@ -304,7 +299,7 @@ namespace SyriBex.Request
                 {
                     RetCode = BravaliaStatusCode.Success,
                     RetMsg = "调用成功",
-                    Data = lsRes
+                    Data = KS && PageSize != 0 && PageNo != 0 ? lsRes.Skip(PageSize * (PageNo - 1)).Take(PageSize).ToList() : lsRes
                 };
             }
             catch (Exception e)
