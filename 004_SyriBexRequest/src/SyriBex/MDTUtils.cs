@@ -4,6 +4,7 @@ using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -28,7 +29,7 @@ namespace SyriBex
     }
     public class MDTUtils
     {
-        static private Dictionary<string, ConfigInfoResponse> keyValuePairs;
+        static private ConcurrentDictionary<string, ConfigInfoResponse> keyValuePairs = new ConcurrentDictionary<string, ConfigInfoResponse>();
         static private Object lockObj = new Object();
         /// <summary>
         /// 取的对应公司的数据库连接信息
@@ -47,7 +48,7 @@ namespace SyriBex
             }
             if (keyValuePairs == null)
             {
-                keyValuePairs = new Dictionary<string, ConfigInfoResponse>();
+                keyValuePairs = new ConcurrentDictionary<string, ConfigInfoResponse>();
             }
             if (!keyValuePairs.ContainsKey(mAuthId))
             {
@@ -68,11 +69,11 @@ namespace SyriBex
             {
                 if (keyValuePairs == null)
                 {
-                    keyValuePairs = new Dictionary<string, ConfigInfoResponse>();
+                    keyValuePairs = new ConcurrentDictionary<string, ConfigInfoResponse>();
                 }
                 if (!keyValuePairs.ContainsKey(mAuthId))
                 {
-                    keyValuePairs.Add(mAuthId, configInfoResponse);
+                    keyValuePairs.TryAdd(mAuthId, configInfoResponse);
                 }
                  
             }
