@@ -585,9 +585,9 @@ namespace SyriBex.Request
                     sql = sql + " and exists (SELECT 1 FROM SPXX_MC M WHERE M.SP_ID=X.SP_ID AND M.MCID=Y.MDID AND M.HTH IN (" + SqlValue.List(objJSON["contractId"]) + "))";
                     sql2 = sql2 + " and exists (SELECT 1 FROM SPXX_MC M WHERE M.SP_ID=X.SP_ID AND M.MCID=Y.MDID AND M.HTH IN (" + SqlValue.List(objJSON["contractId"]) + "))";
                 }
-                // UNION drops rows that are identical across or within the two branches. The
-                // combined result is ordered by orderNum before rownum is applied.
-                sql += ") UNION ";
+                // UNION ALL keeps every line, even two equal lines of one order. The combined
+                // result is ordered by orderNum before the rows are numbered.
+                sql += ") UNION ALL ";
                 sql += sql2 + ") ORDER BY orderNum) Z) ";
                 // Paging counts line rows, not orders, so one order's lines can be split across
                 // two pages. For example, pageSize 10 and pageNo 2 give rows 11 to 20.
