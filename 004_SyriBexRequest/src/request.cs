@@ -329,9 +329,9 @@ namespace SyriBex.Request
                     pb.unitName = dr["unitName"];
                     pb.isOnSale = dr["isOnSale"];
                     pb.description = dr["description"];
-                    // The fallback image is used only when the Url column's text is an empty
-                    // string. The fallback is the configured url setting followed by "0.png".
-                    if (dr["Url"].ToString() != "")
+                    // The fallback image is used when the Url column's text is empty or blank.
+                    // The fallback is the configured url setting followed by "0.png".
+                    if (dr["Url"].ToString().Trim() != "")
                         pb.imgUrlList = dr["Url"];
                     else
                         pb.imgUrlList = ConfigHelper.GetAppSetting("MDTWebApiConfig", "url") + "0.png";
