@@ -428,10 +428,10 @@ namespace SyriBex.Request
                 else
                     DB = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
 
-                // This first branch opens two parentheses: one for the outer rownum select and one
-                // for its own subquery. The closing text added after the filters relies on this
+                // This first branch opens two parentheses: one for the outer numbering select and
+                // one for its own subquery. The closing text added after the filters relies on this
                 // count.
-                string sql = " select * FROM (select rownum YM, Z.* FROM (("
+                string sql = " select * FROM (select dense_rank() over (order by Z.orderNum, Z.SKTNO, Z.JLBH) YM, Z.* FROM (("
                             + "  select L.JLBH orderNum,L.JLBH_OLD orderOriginalNum, B.DELIVERYTYPE deliveryType, L.JYSJ orderTime,  "
                             + "   decode(sign(L.XSJE), 1, 0, 1) orderType, L.JYSJ paymentTime,  L.XSJE totalAmount, 0 totalCount,  C.B2C_STATUS status,"
                             + "  X.SP_ID goodsId, X.SPCODE goodsCode, X.NAME goodsName, C.XSSL count, C.LSDJ price, C.XSJE saleAmount,' ' imgUrl,L.SKTNO,L.JLBH "
@@ -589,8 +589,8 @@ namespace SyriBex.Request
                 // result is ordered by orderNum before the rows are numbered.
                 sql += ") UNION ALL ";
                 sql += sql2 + ") ORDER BY orderNum) Z) ";
-                // Paging counts line rows, not orders, so one order's lines can be split across
-                // two pages. For example, pageSize 10 and pageNo 2 give rows 11 to 20.
+                // YM numbers orders, not line rows, so one order's lines stay on one page. For
+                // example, pageSize 10 and pageNo 2 give orders 11 to 20.
                 if (pageSize != 0 && pageNo != 0)
                 {
                     sql += " WHERE YM BETWEEN " + (pageSize * (pageNo - 1) + 1) + " AND " + (pageSize * pageNo);
