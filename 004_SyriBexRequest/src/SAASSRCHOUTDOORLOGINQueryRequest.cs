@@ -33,20 +33,13 @@ namespace SyriBex.Request
                     txtConnString = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
 
                 string strSql = @" SELECT Phone,sPsw FROM OUTDOOR_LOGIN WHERE 1=1 ";
-                if (task.Property("sPhone") != null && (task["sPhone"]).ToString() != "")
-                {
-                    strSql += " and Phone = '" + Convert.ToString(task["sPhone"]).Replace("'", "''") + "'";
-                }
-                if (task.Property("sPsw") != null && (task["sPsw"]).ToString() != "")
-                {
-                    strSql += " and sPsw = '" + Convert.ToString(task["sPsw"]).Replace("'", "''") + "'";
-                }
+                strSql += " and Phone = '" + Convert.ToString(task["sPhone"]).Replace("'", "''") + "'";
+                strSql += " and sPsw = '" + Convert.ToString(task["sPsw"]).Replace("'", "''") + "'";
                 var windowData = MDTCommonFun.Table(txtConnString, strSql, OP_METHOD);
                 foreach (System.Data.DataRow e in windowData.Rows)
                 {
                     results result = new results();
                     result.sPhone = e["Phone"];
-                    result.sPsw = e["sPsw"];                    
                     results.Add(result);
                 }
                 log.Debug(OP_METHOD + "成功---");
