@@ -68,8 +68,9 @@ namespace SyriBex.Request
                         if (tPath != null) Directory.CreateDirectory(tPath); //创建该文件夹
                     }
                     tSize = FileSize(tPath);
+                    if (tSize > size) throw new Exception("存储空间已满");
                 }
-                string fileName = (PLANID + "-" + DWID + "-" + comm.GenerateRandomCode(5)) + ".png";
+                string fileName = Path.GetFileName(PLANID + "-" + DWID + "-" + comm.GenerateRandomCode(5)) + ".png";
                 //数据库中存储的路径
                 string dbPath = ConfigHelper.GetAppSetting("MDTWebApiConfig", "url") + "SHPT/" + fileName;
                 //拼接图片存储路径
