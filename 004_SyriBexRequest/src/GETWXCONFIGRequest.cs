@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SqlSugar;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -30,7 +31,7 @@ namespace SyriBex.Request
             return OP_METHOD;
         }
 
-        private static Dictionary<string, AccessToken> tokenCache = new Dictionary<string, AccessToken>();
+        private static ConcurrentDictionary<string, AccessToken> tokenCache = new ConcurrentDictionary<string, AccessToken>();
 
         public override BravaliaInterfaceResult Execute(MDTServiceContext mdtServiceContext, LogWriter log)
         {
@@ -50,7 +51,7 @@ namespace SyriBex.Request
             {
                 token = JsonConvert.DeserializeObject<AccessToken>(GetToken(appId, appSecret));
                 token.CreateTime = DateTime.Now;
-                tokenCache.Add(appId, token);
+                tokenCache[appId] = token;
             }
             else
             {
@@ -73,6 +74,10 @@ namespace SyriBex.Request
                 Newtonsoft.Json.Linq.JObject pResultObj = new Newtonsoft.Json.Linq.JObject();
                 ticket = GetRequestData("https://api.weixin.qq.com/cgi-bin/ticket/getticket?access_token=" + accessToken + "&type=jsapi");
                 pResultObj = JObject.Parse(ticket);
+                if (pResultObj["ticket"] == null)
+                {
+                    return new BravaliaInterfaceResult() { RetCode = BravaliaStatusCode.Fail, RetMsg = "调用失败", Data = ticket };
+                }
                 ticket = pResultObj["ticket"].ToString();
                 if (tokenCache.ContainsKey(appId))
                 {

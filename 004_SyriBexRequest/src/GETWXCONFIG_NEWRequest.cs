@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
@@ -20,7 +21,7 @@ namespace SyriBex.Request {
         public object data;
 
         //类级别的缓存
-        private static Dictionary<string, AccessToken> tokenCache = new Dictionary<string, AccessToken>();
+        private static ConcurrentDictionary<string, AccessToken> tokenCache = new ConcurrentDictionary<string, AccessToken>();
 
         public override string GetApiName() {
             return OP_METHOD;
@@ -50,7 +51,7 @@ namespace SyriBex.Request {
                 currAccessToken = JsonConvert.DeserializeObject<AccessToken>(GetToken(QYWXID, QYWXSECRET));
                 currAccessToken.CreateTime = DateTime.Now;
 
-                tokenCache.Add(QYWXID, currAccessToken);
+                tokenCache[QYWXID] = currAccessToken;
             }
             else
             {
@@ -77,6 +78,10 @@ namespace SyriBex.Request {
                 JObject ticketJO = new JObject();
                 ticketReturn = GetRequestData("https://qyapi.weixin.qq.com/cgi-bin/get_jsapi_ticket?access_token=" + accessToken);
                 ticketJO = JObject.Parse(ticketReturn);
+                if (ticketJO["ticket"] == null)
+                {
+                    return new BravaliaInterfaceResult() { RetCode = BravaliaStatusCode.Fail, RetMsg = "调用失败", Data = ticketReturn };
+                }
                 ticketReturn = ticketJO["ticket"].ToString();
                 if (tokenCache.ContainsKey(QYWXID))
                 {

@@ -3,6 +3,7 @@ using Bravalia.Platform.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
@@ -22,7 +23,7 @@ namespace SyriBex.Request
             return OP_METHOD;
         }
 
-        private static Dictionary<string, AccessToken> tokenCache = new Dictionary<string, AccessToken>();
+        private static ConcurrentDictionary<string, AccessToken> tokenCache = new ConcurrentDictionary<string, AccessToken>();
 
 
         private class results
@@ -58,7 +59,7 @@ namespace SyriBex.Request
             {
                 accesstoken = JsonConvert.DeserializeObject<AccessToken>(GetToken(appId, appSecret));
                 accesstoken.CreateTime = DateTime.Now;
-                tokenCache.Add(appId, accesstoken);
+                tokenCache[appId] = accesstoken;
             }
             else
             {
@@ -79,6 +80,10 @@ namespace SyriBex.Request
 
             string Response = GetRequestData("https://qyapi.weixin.qq.com/cgi-bin/get_jsapi_ticket?access_token=" + accessToken);
             c = JObject.Parse(Response);
+            if (c["ticket"] == null)
+            {
+                return new BravaliaInterfaceResult() { RetCode = BravaliaStatusCode.Fail, RetMsg = "调用失败", Data = Response };
+            }
 
             Response = c["ticket"].ToString();
 
