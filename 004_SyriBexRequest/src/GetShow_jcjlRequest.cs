@@ -107,9 +107,7 @@ namespace SyriBex.Request
                 }
                 if (obj.Property("JSRQ") != null && obj["JSRQ"].ToString() != "")
                 {
-                    // RQ <= a date with no time part leaves out rows on the end day whose RQ has a
-                    // time later than midnight.
-                    sql += " AND K.RQ <=  TO_DATE('" + SqlText.Quote(obj["JSRQ"]) + "','YYYY/MM/DD')";
+                    sql += " AND K.RQ <  TO_DATE('" + SqlText.Quote(obj["JSRQ"]) + "','YYYY/MM/DD') + 1";
                 }
                 sql += " order by K.JLBH desc";
                 if (pageSize != 0 && pageNo != 0)
