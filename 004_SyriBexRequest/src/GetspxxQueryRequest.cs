@@ -57,14 +57,12 @@ namespace SyriBex.Request
                 #region 执行过程
                 sql = "select * FROM (select rownum YM, Z.* FROM (";
                 sql += "SELECT X.SP_ID,X.SPCODE,X.NAME,B.DEPTID,B.BMDM,B.DEPT_NAME";
-                // The alias X is given to both SPXX and XTCZY_BMQX, so every X. column in this
-                // query depends on how the database resolves that name.
-                sql += " FROM SPXX X,GTSP G,BM B,XTCZY_BMQX X";
-                sql += " WHERE X.SP_ID=G.SP_ID AND G.DEPTID=B.DEPTID AND B.DEPTID=X.DEPTID AND X.SP_ID>0";
+                sql += " FROM SPXX X,GTSP G,BM B,XTCZY_BMQX Q";
+                sql += " WHERE X.SP_ID=G.SP_ID AND G.DEPTID=B.DEPTID AND B.DEPTID=Q.DEPTID AND X.SP_ID>0";
 
                 if (objData.Property("PERSON_ID") != null && objData["PERSON_ID"].ToString() != "")
                 {
-                    sql += " AND X.PERSON_ID=" + SqlLiteral.Number(objData["PERSON_ID"]);
+                    sql += " AND Q.PERSON_ID=" + SqlLiteral.Number(objData["PERSON_ID"]);
                 }
                 if (objData.Property("SPFL") != null && objData["SPFL"].ToString() != "")
                 {
