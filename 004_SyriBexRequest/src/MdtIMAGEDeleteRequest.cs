@@ -39,14 +39,12 @@ namespace SyriBex.Request
                 string methodUrl = string.Empty;
                 int serviceTimeOut = 30000;
                 Dictionary<string, string> DeptList = mctCommonFun.GetPZ(m_AuthId);
-                // An empty configured method skips the call and only logs. result stays null, so
-                // result.Data on the success path throws outside the try block.
+                // An empty configured method skips the call and only logs, and the request fails.
                 if (DeptList["SAAS_MDT_ZT_IMAGE_DELETE"] != "") result = mctCommonFun.BFPLATService(data.ToString(), token, DeptList["SAAS_MDT_ZT_IMAGE_DELETE"], serviceTimeOut, m_AuthId, "");
                 else log.Error(OP_METHOD + "未执行");
 
-                // Success is set even when the platform reports a failure; its result is passed
-                // through as it is.
-                isExecSucc = true;
+                // A failure the platform reports is passed back as the failure result's Data.
+                isExecSucc = result != null && result.RetCode == BravaliaStatusCode.OK;
             }
             catch (Exception ex)
             {
