@@ -155,13 +155,13 @@ namespace SyriBex.Request
                                 channelCodelist2.Remove(prostr1);
                                 channelCodelist2.Add("{" + channelCode + ",\"isOnSale\":\"1\"}");
                             }
-                            else if (!channelCodelist2.Contains("{" + channelCode + ",\"isOnSale\":\"1\"}"))
+                            else if (prostr1.Contains(channelCode) && !channelCodelist2.Contains("{" + channelCode + ",\"isOnSale\":\"1\"}"))
                             {
                                 channelCodelist2.Add(prostr1);
                             }
                             if (channelCodelist2.Contains("{" + channelCode + ",\"isOnSale\":\"0\"}") && channelCodelist2.Contains("{" + channelCode + ",\"isOnSale\":\"1\"}"))
                             {
-                                channelCodelist3.Add("{" + channelCode + ",\"isOnSale\":\"1\"}");
+                                channelCodelist3.Add("{" + channelCode + ",\"isOnSale\":\"0\"}");
                             }
                         }
                     }
@@ -229,7 +229,7 @@ namespace SyriBex.Request
             if (!flag)
             {
                 log.Error(OP_METHOD + "失败---");
-                return rel;
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = "扩展测试--调用失败", Data = rel };
             }
             else
             {
