@@ -316,10 +316,10 @@ namespace SyriBex.Request
                                 {
                                     var resuKmGoodsOnSale = GetKmGoodsOnSaleData(fun, appURL, appSecret, appSource, token, format, querystring, xin["SAAS_MDT_ZT_ONSALE_QUERY"]);
                                     log.Info("GetKmGoodsOnSaleData---" + resuKmGoodsOnSale);
-                                    // On this path the query reply is parsed as a bare JSON array.
-                                    // A reply in the Data envelope used further down would throw
-                                    // here.
-                                    var kmobjStr = JArray.Parse(resuKmGoodsOnSale);
+                                    // The query reply is read through its Data member, as further
+                                    // down; a missing or empty Data leaves the requested status.
+                                    JToken kmData = JObject.Parse(resuKmGoodsOnSale)["Data"];
+                                    var kmobjStr = kmData == null || string.IsNullOrEmpty(kmData.ToString()) ? null : JArray.Parse(kmData.ToString());
                                     if (kmobjStr == null)
                                     {
                                         log.Info( "科码查询失败，不做任何操作");
