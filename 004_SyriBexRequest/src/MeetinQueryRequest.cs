@@ -77,6 +77,7 @@ namespace SyriBex.Request
                     //普通账号，参会人
                     sql += " AND EXISTS(SELECT 1 FROM XCFW_MEETING_PERSON M,RYXX R WHERE M.JLBH=A.JLBH AND M.RYDM=R.RYDM AND R.PERSON_ID=" + SqlText.Num(jobjdata["RYID"]) + ")";
                 }
+                sql += " ORDER BY A.JLBH DESC";
                 // Rows are numbered from 1, so pageSize 10 with pageNo 3 selects YM 21 to 30.
                 // Paging needs both values non-zero.
                 if (pageSize != 0 && pageNo != 0)
@@ -121,8 +122,8 @@ namespace SyriBex.Request
                         sql += "STATUS,DECODE(STATUS,0,'会议未开始',1,'会议已结束') STATUSMC,";
                         // The sign-in rate is sign-ins over invitees for that day, rounded to four
                         // places and shown as a percent, e.g. 3 of 8 gives 0.375 and "37.5%". With
-                        // no invitees the division is by zero.
-                        sql += "ROUND((SELECT COUNT(1) FROM XCFW_MEETING_ENDITEM E WHERE E.JLBH=A.JLBH AND E.MEETRQ=A.MEETRQ)/(SELECT COUNT(1) FROM XCFW_MEETING_PERSON P WHERE P.JLBH=A.JLBH AND P.MEETRQ=A.MEETRQ),4)*100||'%' SIGNBL";
+                        // no invitees it is "0%".
+                        sql += "NVL(ROUND((SELECT COUNT(1) FROM XCFW_MEETING_ENDITEM E WHERE E.JLBH=A.JLBH AND E.MEETRQ=A.MEETRQ)/NULLIF((SELECT COUNT(1) FROM XCFW_MEETING_PERSON P WHERE P.JLBH=A.JLBH AND P.MEETRQ=A.MEETRQ),0),4),0)*100||'%' SIGNBL";
                         sql += " FROM XCFW_MEETINGITEM A";
 
                         sql += " WHERE 1=1";
