@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Data;
+using System.Globalization;
 
 namespace SyriBex.Request
 {
@@ -73,7 +74,7 @@ namespace SyriBex.Request
                 for (int k=0; k < tc+1; k++)
                 {
                     SQL = "insert into XCFW_MEETINGITEM(JLBH,MEETRQ,MEETSJ_BEGIN,MEETSJ_END,CONTENT,STATUS)";
-                    SQL += " values("+ jlbh + ",to_date('" + ksrq.AddDays(k) + "','yyyy-mm-dd hh24:mi:ss'),'" + EscapeSql(meetinfo["MEETSJ_BEGIN"]) + "'";
+                    SQL += " values("+ jlbh + ",to_date('" + ksrq.AddDays(k).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "','yyyy-mm-dd hh24:mi:ss'),'" + EscapeSql(meetinfo["MEETSJ_BEGIN"]) + "'";
                     SQL += ",'" + EscapeSql(meetinfo["MEETSJ_END"]) + "','"+ EscapeSql(meetinfo["CONTENT"])+"',0";
                     SQL += ")";
 
@@ -84,7 +85,7 @@ namespace SyriBex.Request
                     foreach (JToken jToken in person)
                     {
                         SQL = "insert into XCFW_MEETING_PERSON(JLBH,RYDM,MEETRQ)";
-                        SQL += " values(" + jlbh + ",'"+EscapeSql(jToken["RYDM"])+"',to_date('" + ksrq.AddDays(k) + "','yyyy-mm-dd hh24:mi:ss')";
+                        SQL += " values(" + jlbh + ",'"+EscapeSql(jToken["RYDM"])+"',to_date('" + ksrq.AddDays(k).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "','yyyy-mm-dd hh24:mi:ss')";
                         SQL += ")";
 
                         i = MDTCommonFun.ExecuteNonQuery(dbs, SQL, OP_METHOD);
