@@ -47,6 +47,8 @@ namespace SyriBex.Request
                 // JLBH selects the record, while GXR and GXRMC record who made the change; GXSJ
                 // takes the database clock, not the server's.
                 sql = "update HTSPKC set GXR=" + SqlLiteral.Number(objData["GXR"]);
+                sql += ",HTH=" + SqlLiteral.Number(objData["HTH"]) + ",DEPTID=" + SqlLiteral.Number(objData["DEPTID"]);
+                sql += ",KSRQ=to_date('" + SqlLiteral.Text(objData["KSRQ"]) + "','yyyy-mm-dd hh24:mi:ss'),JSRQ=to_date('" + SqlLiteral.Text(objData["JSRQ"]) + "','yyyy-mm-dd hh24:mi:ss')";
                 sql += ",GXRMC='" + SqlLiteral.Text(objData["GXRMC"]) + "',GXSJ=SYSDATE";
                 sql += " where JLBH=" + SqlLiteral.Number(objData["JLBH"]);
                 ret = MDTCommonFun.ExecuteNonQuery(strdbs, sql, OP_METHOD);
