@@ -78,7 +78,7 @@ namespace SyriBex.Request
                     SQL += ",'" + EscapeSql(meetinfo["MEETSJ_END"]) + "','"+ EscapeSql(meetinfo["CONTENT"])+"',0";
                     SQL += ")";
 
-                    i = MDTCommonFun.ExecuteNonQuery(dbs, SQL, OP_METHOD);
+                    i += MDTCommonFun.ExecuteNonQuery(dbs, SQL, OP_METHOD);
 
 
 
@@ -88,7 +88,7 @@ namespace SyriBex.Request
                         SQL += " values(" + jlbh + ",'"+EscapeSql(jToken["RYDM"])+"',to_date('" + ksrq.AddDays(k).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "','yyyy-mm-dd hh24:mi:ss')";
                         SQL += ")";
 
-                        i = MDTCommonFun.ExecuteNonQuery(dbs, SQL, OP_METHOD);
+                        i += MDTCommonFun.ExecuteNonQuery(dbs, SQL, OP_METHOD);
                     }
                 }
 
