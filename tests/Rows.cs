@@ -52,6 +52,9 @@ namespace BackEnd.Tests
             App("MDT_TEST", "MDT_SECRET", "U1");
             Api("PIC", "SAAS.MDT.PIC.UPLOAD", "BFPLAT");
             Permission("PIC", "MDT_TEST", ProgramFixture.StandInUrl + "/data");
+            // MDT_SKU (the platform app of the stand-in's company C002) may search products only.
+            App("MDT_SKU", "MDT_SECRET", "U1");
+            Permission("P" + System.Array.IndexOf(ops, "BFPLAT.B2COUT.SRCH.PRODUCTARRAY.QUERY"), "MDT_SKU", ProgramFixture.StandInUrl + "/data");
         }
 
         public static void App(string key, string secret, string user)
