@@ -65,7 +65,7 @@ namespace SyriBex.Request
         /// <summary>
         /// Three platform calls run in order: login check, menu list, then one privilege check per
         /// menu that carries a msgId. On failure the last failing platform result is returned as
-        /// is.
+        /// is; an exception returns an error result with its message.
         /// </summary>
         public override BravaliaInterfaceResult Execute(MDTServiceContext mdtServiceContext, BFLogFactory.LogWriter log)
         {
@@ -250,6 +250,7 @@ namespace SyriBex.Request
                 log.Error(OP_METHOD + "异常---" + ex.Message);
                 errMsg = ex.Message;
                 isExecSucc = false;
+                result3 = new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = errMsg };
             }
             if (!isExecSucc)
             {

@@ -158,6 +158,7 @@ namespace SyriBex.Request
                 log.Error(OP_METHOD + "异常---" + ex.Message);
                 errMsg = ex.Message;
                 isExecSucc = false;
+                result3 = new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = errMsg };
             }
             if (!isExecSucc)
             {

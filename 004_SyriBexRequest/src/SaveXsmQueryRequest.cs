@@ -137,6 +137,7 @@ namespace SyriBex.Request
                     log.Error(OP_METHOD + "异常---" + e.Message);
                     returnMsg = e.Message;
                     returns = false;
+                    returnBack = new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = returnMsg };
                 }
                 #region 返回值判断
 
