@@ -69,6 +69,7 @@ namespace SyriBex.Request
             {
                 log.Error(OP_METHOD + "异常---" );
                 errMsg = e.Message;
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = errMsg };
             }
             log.Debug(OP_METHOD + "成功---");
             return SalerServiceresult;

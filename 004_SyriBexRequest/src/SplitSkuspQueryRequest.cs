@@ -87,6 +87,7 @@ namespace SyriBex.Request
                 log.Error(OP_METHOD + "异常---" + ex.Message);
                 reString = ex.Message;
                 flag = false;
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = reString };
             }
             log.Debug(OP_METHOD + "成功---");
             return result2;
