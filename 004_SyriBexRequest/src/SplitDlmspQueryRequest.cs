@@ -70,11 +70,16 @@ namespace SyriBex.Request
                 string data_spu = "{\"spuId\": \"" + request["spuId"] + "\"}";
                 result2 = mm.BFPLATService(data_spu.ToString(), token, OP_METHOD, time, m_AuthId, "");
             }
+            else
+            {
+                result2 = result;
+            }
         }
             catch (Exception ex)
             {
                 log.Error(OP_METHOD + "异常---" + ex.Message);
                 reString = ex.Message;
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.OTHER_EXCEPTION, RetMsg = reString };
             }
             log.Debug(OP_METHOD + "成功---");
             return result2;
