@@ -162,7 +162,7 @@ namespace SyriBex.Request
                             log.Debug(OP_METHOD + "update AZDFY 执行失败");
                             return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.ExceptionError, RetMsg = "update AZDFY 执行失败" };
                         }
-                        djbz += double.Parse(mfxmList[i]["SFBZ"].ToString());
+                        djbz += double.Parse(mfxmList[i]["SFBZ"].ToString()) * sl;
                         INX = INX + 1;
                     }
                 }
