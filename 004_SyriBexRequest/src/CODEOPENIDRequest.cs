@@ -31,6 +31,8 @@ namespace SyriBex.Request
             strResult = GetRequestData("https://api.weixin.qq.com/sns/oauth2/access_token?appid=" 
             +tasks["APPID"] + "&secret=" + tasks["SECRET"] + "&code=" + tasks["CODE"] + "&grant_type=authorization_code");
             tasks = JObject.Parse(strResult);
+            if (tasks["openid"] == null)
+                return new BravaliaInterfaceResult { RetCode = BravaliaStatusCode.Fail, RetMsg = "调用失败" + tasks["errmsg"], Data = strResult };
             strResult = (tasks["openid"]).ToString();
             
             log.Debug(OP_METHOD + "成功---");
