@@ -74,14 +74,14 @@ namespace SyriBex.Request
                 if (jo.Property("STATUS") != null && jo["STATUS"].ToString() == "1")//获取取消或完成
                 {
                     sqlstr += " and D.STATUS=3";
-                    if (string.IsNullOrEmpty(jo["GKDH"].ToString()))
+                    if (string.IsNullOrEmpty(jo["GKDH"]?.ToString()))
                     {
                         sqlstr += " and P.ZXRQ>=(sysdate-60)";
                     }
                 }
                 if (jo.Property("STATUS") != null && jo["STATUS"].ToString() == "2")//获取全部
                 {
-                    if (string.IsNullOrEmpty(jo["GKDH"].ToString()))
+                    if (string.IsNullOrEmpty(jo["GKDH"]?.ToString()))
                     {
                         sqlstr += " and (P.ZXRQ>=(sysdate-60) or D.STATUS<=2)";
                     }
