@@ -107,12 +107,12 @@ namespace SyriBex.Request
                         mResult = MDTCommonFun.ExecuteNonQuery(strDbs, strSQL, OP_METHOD);
                     }
                 }
-                // An area with any result of STATUS 1 gets item status 1.
-                strSQL = "UPDATE XCFW_PL_ITEM A SET STATUS=1 where JLBH=" + mfileList[0].PLANID + " AND EXISTS(SELECT 1 FROM XCFW_DEPT_ITEM B WHERE A.DWID=B.DWID AND NVL(B.STATUS,0)=1)";
+                // An area with any result of STATUS 1 in this plan gets item status 1.
+                strSQL = "UPDATE XCFW_PL_ITEM A SET STATUS=1 where JLBH=" + mfileList[0].PLANID + " AND EXISTS(SELECT 1 FROM XCFW_DEPT_ITEM B WHERE A.JLBH=B.PLANID AND A.DWID=B.DWID AND NVL(B.STATUS,0)=1)";
                 mResult = MDTCommonFun.ExecuteNonQuery(strDbs, strSQL, OP_METHOD);
                 // Areas with no STATUS 1 result get item status 2; only this last update decides
                 // the returned result.
-                strSQL = "UPDATE XCFW_PL_ITEM A SET STATUS=2 where JLBH=" + mfileList[0].PLANID + " AND NOT EXISTS(SELECT 1 FROM XCFW_DEPT_ITEM B WHERE A.DWID=B.DWID AND NVL(B.STATUS,0)=1)";
+                strSQL = "UPDATE XCFW_PL_ITEM A SET STATUS=2 where JLBH=" + mfileList[0].PLANID + " AND NOT EXISTS(SELECT 1 FROM XCFW_DEPT_ITEM B WHERE A.JLBH=B.PLANID AND A.DWID=B.DWID AND NVL(B.STATUS,0)=1)";
                 mResult = MDTCommonFun.ExecuteNonQuery(strDbs, strSQL, OP_METHOD);
                 if (mResult == 0)
                 {
