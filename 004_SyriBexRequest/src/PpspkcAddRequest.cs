@@ -16,6 +16,7 @@ namespace SyriBex.Request
     public class PpspkcAddRequest : MDTRequest
     {
         private readonly string OP_METHOD = "SAAS.MDT.PPSPKC.ADD";
+        private static object lockObject = new object();
         public object data;
         public override string GetApiName()
         {
@@ -43,20 +44,25 @@ namespace SyriBex.Request
                 //插入上市库存主表
                 JArray ppspkctypelistarray = JArray.Parse(jobjdata["typelist"].ToString());
                 // The next JLBH is the current maximum plus one. An empty table gives null, which
-                // becomes 1 below. Two requests at the same moment can read the same value.
-                commandText = " SELECT MAX(JLBH+1) FROM HTSPKC";
-                DataTable dtjlbh = MDTCommonFun.Table(dbs, commandText, OP_METHOD);
-                //序号
-                string xh = dtjlbh.Rows[0][0].ToString();
-                if (xh == "") { xh = "1"; }
-                //登记
-                commandText = "insert into HTSPKC(JLBH,HTH,DEPTID,KSRQ,JSRQ,DJR,DJRMC,DJSJ)";
-                // HTH, DEPTID and DJR go through Num, so they must be numeric; an empty value
-                // leaves a gap in the VALUES list and the insert fails.
-                commandText += " values(" + xh + "," + SqlText.Num(jobjdata["HTH"]) + "," + SqlText.Num(jobjdata["DEPTID"]);
-                commandText += ",to_date('" + SqlText.Str(jobjdata["KSRQ"]) + "','yyyy-mm-dd hh24:mi:ss'),to_date('" + SqlText.Str(jobjdata["JSRQ"]) + "','yyyy-mm-dd hh24:mi:ss')";
-                commandText += "," + SqlText.Num(jobjdata["DJR"]) + ",'" + SqlText.Str(jobjdata["DJRMC"]) + "',SYSDATE)";
-                flag = MDTCommonFun.ExecuteNonQuery(dbs, commandText, OP_METHOD);
+                // becomes 1 below. The lock keeps a second request from reading the same value
+                // before this header is written.
+                string xh;
+                lock (lockObject)
+                {
+                    commandText = " SELECT MAX(JLBH+1) FROM HTSPKC";
+                    DataTable dtjlbh = MDTCommonFun.Table(dbs, commandText, OP_METHOD);
+                    //序号
+                    xh = dtjlbh.Rows[0][0].ToString();
+                    if (xh == "") { xh = "1"; }
+                    //登记
+                    commandText = "insert into HTSPKC(JLBH,HTH,DEPTID,KSRQ,JSRQ,DJR,DJRMC,DJSJ)";
+                    // HTH, DEPTID and DJR go through Num, so they must be numeric; an empty value
+                    // leaves a gap in the VALUES list and the insert fails.
+                    commandText += " values(" + xh + "," + SqlText.Num(jobjdata["HTH"]) + "," + SqlText.Num(jobjdata["DEPTID"]);
+                    commandText += ",to_date('" + SqlText.Str(jobjdata["KSRQ"]) + "','yyyy-mm-dd hh24:mi:ss'),to_date('" + SqlText.Str(jobjdata["JSRQ"]) + "','yyyy-mm-dd hh24:mi:ss')";
+                    commandText += "," + SqlText.Num(jobjdata["DJR"]) + ",'" + SqlText.Str(jobjdata["DJRMC"]) + "',SYSDATE)";
+                    flag = MDTCommonFun.ExecuteNonQuery(dbs, commandText, OP_METHOD);
+                }
                 // Here a result above 0 means failure, which matches the 0-is-success rule used
                 // elsewhere.
                 if (flag > 0)

@@ -12,6 +12,7 @@ namespace SyriBex.Request
     {
         public object data;
         private readonly string OP_METHOD = "SAAS.MDT.FREEBILL.SAVE";
+        private static object lockObject = new object();
         public override string GetApiName()
         {
             return OP_METHOD;
@@ -26,31 +27,35 @@ namespace SyriBex.Request
                 string _jlbh = "";
                 string constr = ConfigHelper.GetAppSetting("MDTWebApiConfig", "db");
                 MDTCommonFun mdtcf = new MDTCommonFun();
-                if (json.Property("JLBH") != null && json["JLBH"].ToString() != "" && json["JLBH"].ToString() != "0")
+                int result;
+                lock (lockObject)
                 {
-                    _jlbh = MDTSqlValue.Number(json["JLBH"]);
-                }
-                else
-                {
-                    strSql = " SELECT MAX(JLBH+1) FROM FREEBILL ";
-                    DataTable dt = MDTCommonFun.Table(constr, strSql, OP_METHOD);
-                    if (dt.Rows.Count > 0)
+                    if (json.Property("JLBH") != null && json["JLBH"].ToString() != "" && json["JLBH"].ToString() != "0")
                     {
-                        _jlbh = dt.Rows[0][0].ToString();
-                        if (_jlbh == "")
+                        _jlbh = MDTSqlValue.Number(json["JLBH"]);
+                    }
+                    else
+                    {
+                        strSql = " SELECT MAX(JLBH+1) FROM FREEBILL ";
+                        DataTable dt = MDTCommonFun.Table(constr, strSql, OP_METHOD);
+                        if (dt.Rows.Count > 0)
+                        {
+                            _jlbh = dt.Rows[0][0].ToString();
+                            if (_jlbh == "")
+                            {
+                                _jlbh = "1";
+                            }
+                        }
+                        else
                         {
                             _jlbh = "1";
                         }
                     }
-                    else
-                    {
-                        _jlbh = "1";
-                    }
+
+                    strSql = @" begin UPDATE FREEBILL SET MODULEID=" + MDTSqlValue.Number(json["MODULEID"]) + ",FWDM='" + MDTSqlValue.Text(json["FWDM"]) + "',WLDW='" + MDTSqlValue.Text(json["WLDW"]) + "',FDBH=" + MDTSqlValue.Number(json["FDBH"]) + ",SHOPID=" + MDTSqlValue.Number(json["SHOPID"]) + ",BJSON='" + MDTSqlValue.Text(json["BJSON"]) + "',DJR=" + MDTSqlValue.Number(json["DJR"]) + ",DJRMC='" + MDTSqlValue.Text(json["DJRMC"]) + "',DJRQ=SYSDATE WHERE JLBH=" + _jlbh + ";if SQL%NOTFOUND then INSERT INTO FREEBILL (JLBH,MODULEID,WLDW,FWDM,FDBH,SHOPID,BJSON,DJR,DJRMC,DJRQ) VALUES (" + _jlbh + "," + MDTSqlValue.Number(json["MODULEID"]) + ",'" + MDTSqlValue.Text(json["WLDW"]) + "','" + MDTSqlValue.Text(json["FWDM"]) + "'," + MDTSqlValue.Number(json["FDBH"]) + "," + MDTSqlValue.Number(json["SHOPID"]) + ",'" + MDTSqlValue.Text(json["BJSON"]) + "'," + MDTSqlValue.Number(json["DJR"]) + ",'" + MDTSqlValue.Text(json["DJRMC"]) + "',SYSDATE);end if;end;";
+
+                    result = MDTCommonFun.ExecuteNonQuery(constr, strSql, OP_METHOD);
                 }
-
-                strSql = @" begin UPDATE FREEBILL SET MODULEID=" + MDTSqlValue.Number(json["MODULEID"]) + ",FWDM='" + MDTSqlValue.Text(json["FWDM"]) + "',WLDW='" + MDTSqlValue.Text(json["WLDW"]) + "',FDBH=" + MDTSqlValue.Number(json["FDBH"]) + ",SHOPID=" + MDTSqlValue.Number(json["SHOPID"]) + ",BJSON='" + MDTSqlValue.Text(json["BJSON"]) + "',DJR=" + MDTSqlValue.Number(json["DJR"]) + ",DJRMC='" + MDTSqlValue.Text(json["DJRMC"]) + "',DJRQ=SYSDATE WHERE JLBH=" + _jlbh + ";if SQL%NOTFOUND then INSERT INTO FREEBILL (JLBH,MODULEID,WLDW,FWDM,FDBH,SHOPID,BJSON,DJR,DJRMC,DJRQ) VALUES (" + _jlbh + "," + MDTSqlValue.Number(json["MODULEID"]) + ",'" + MDTSqlValue.Text(json["WLDW"]) + "','" + MDTSqlValue.Text(json["FWDM"]) + "'," + MDTSqlValue.Number(json["FDBH"]) + "," + MDTSqlValue.Number(json["SHOPID"]) + ",'" + MDTSqlValue.Text(json["BJSON"]) + "'," + MDTSqlValue.Number(json["DJR"]) + ",'" + MDTSqlValue.Text(json["DJRMC"]) + "',SYSDATE);end if;end;";
-
-                int result = MDTCommonFun.ExecuteNonQuery(constr, strSql, OP_METHOD);
 
                 if (result == 0)
                 {

@@ -16,6 +16,7 @@ namespace SyriBex.Request
     {
         public object data;
         private readonly string OP_METHOD = "SAAS.MDT.XSLR.SAVE";
+        private static object lockObject = new object();
 
         public override string GetApiName()
         {
@@ -36,20 +37,25 @@ namespace SyriBex.Request
                 // before anything is written.
                 JArray spjson = JArray.Parse((obj["xslrlist"]).ToString()); 
                 // The new JLBH is the maximum plus 1, or "1" on an empty table. The same number
-                // keys the header and all of its lines.
-                sql = " SELECT MAX(JLBH+1) FROM WY_XSJL";
-                DataTable dt = MDTCommonFun.Table(db, sql, OP_METHOD);
-                string Xsjlbh = dt.Rows[0][0].ToString();
-                if (Xsjlbh == "")
+                // keys the header and all of its lines. The lock keeps a second request from
+                // reading the same maximum before this header is written.
+                string Xsjlbh;
+                lock (lockObject)
                 {
-                    Xsjlbh = "1";
+                    sql = " SELECT MAX(JLBH+1) FROM WY_XSJL";
+                    DataTable dt = MDTCommonFun.Table(db, sql, OP_METHOD);
+                    Xsjlbh = dt.Rows[0][0].ToString();
+                    if (Xsjlbh == "")
+                    {
+                        Xsjlbh = "1";
+                    }
+                    // The header is written first, and every later statement runs separately. A
+                    // failure partway through leaves the rows already written in place.
+                    sql = "insert into WY_XSJL(JLBH,FDBH,KSRQ,JSRQ,DJR,DJSJ,DJRMC,STATUS,BZ,PTBJ)";
+                    sql += "values('" + Xsjlbh + "', '" + SqlText.Quote(obj["FDBH"]) + "', to_date('" + SqlText.Quote(obj["KSRQ"]) + "', 'yyyy-mm-dd'),";
+                    sql += " to_date('" + SqlText.Quote(obj["JSRQ"]) + "', 'yyyy-mm-dd'), " + SqlText.Number(obj["DJR"]) + ", sysdate, '" + SqlText.Quote(obj["DJRMC"]) + "', 0, '" + SqlText.Quote(obj["BZ"]) + "', '" + SqlText.Quote(obj["PTBJ"]) + "')";
+                    flg = MDTCommonFun.ExecuteNonQuery(db, sql, OP_METHOD);
                 }
-                // The header is written first, and every later statement runs separately. A
-                // failure partway through leaves the rows already written in place.
-                sql = "insert into WY_XSJL(JLBH,FDBH,KSRQ,JSRQ,DJR,DJSJ,DJRMC,STATUS,BZ,PTBJ)";
-                sql += "values('" + Xsjlbh + "', '" + SqlText.Quote(obj["FDBH"]) + "', to_date('" + SqlText.Quote(obj["KSRQ"]) + "', 'yyyy-mm-dd'),";
-                sql += " to_date('" + SqlText.Quote(obj["JSRQ"]) + "', 'yyyy-mm-dd'), " + SqlText.Number(obj["DJR"]) + ", sysdate, '" + SqlText.Quote(obj["DJRMC"]) + "', 0, '" + SqlText.Quote(obj["BZ"]) + "', '" + SqlText.Quote(obj["PTBJ"]) + "')";
-                flg = MDTCommonFun.ExecuteNonQuery(db, sql, OP_METHOD);
                 if (flg > 0)
                 {
                     log.Debug(OP_METHOD + "insert into WY_XSJL 执行失败");
