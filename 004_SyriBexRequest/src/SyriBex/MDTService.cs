@@ -1146,8 +1146,10 @@ namespace SyriBex
                         }
                     }
                 }
-                catch
+                catch when (data != null && data2 == null)
                 {
+                    // Only an answer that is no JSON ends here, and is passed on as text; a failure
+                    // to save the attachment rows goes to the outer catch.
                     data2 = data;
                 }
                 return new BravaliaInterfaceResult() { RetCode = BravaliaStatusCode.OK, RetMsg = "success", Data = data2 };
