@@ -67,6 +67,11 @@ namespace SyriBex.Request
                     SQL += " WHERE PLANID=" + deptItemList[k].PLANID + " AND DWID=" + deptItemList[k].DWID + " AND DEPTID=" + deptItemList[k].DEPTID + " AND DEPTID_ITEM_ID=" + deptItemList[k].DEPTID_ITEM_ID + " ";
 
                     i = MDTCommonFun.ExecuteNonQuery(dbs, SQL, OP_METHOD);
+                    if (i != 0)
+                    {
+                        log.Debug(OP_METHOD + "执行失败");
+                        return new BravaliaInterfaceResult() { RetCode = BravaliaStatusCode.EXCEPTION, RetMsg = "调用失败" };
+                    }
                 }
 
                 long mdid = Convert.ToInt64(obj_partol["MDID"]);
