@@ -60,7 +60,7 @@ namespace SyriBex.Request
                         //调S2B调整OFFER是否可售   isOnSale传true才上架 传false或者null都是下架
                         int mTimeOut = 30000;
                         string mApiName = "BFPLAT.B2CIN.MULERPSKU.ONSALE.MODIFY";
-                        BravaliaInterfaceResult ret = fun.BFPLATService("{\"erpSpuList\":[{\"erpSpuId\":\"" + jobject["spuId"] + "\",\"dept\":\"" + jobject["deptId"] + "\",\"isDept\":\"0\",\"store\":\"" + jobject["StoreID"] + "\",\"isStore\":\"0\"}],\"isOnSale\":" + jobject["isOnSale"] + ",\"typeCode\":\"" + jobject["typeCode"] + "\"}",
+                        BravaliaInterfaceResult ret = fun.BFPLATService(new JObject { ["erpSpuList"] = new JArray(new JObject { ["erpSpuId"] = jobject["spuId"] + "", ["dept"] = jobject["deptId"] + "", ["isDept"] = "0", ["store"] = jobject["StoreID"] + "", ["isStore"] = "0" }), ["isOnSale"] = JToken.Parse(jobject["isOnSale"].ToString().ToLower()), ["typeCode"] = jobject["typeCode"] + "" }.ToString(Formatting.None),
                                             token, mApiName, mTimeOut, jobject["m_AuthId"].ToString(), "");
                          if (ret.SubRetCode != 0)
                         {
