@@ -51,9 +51,9 @@ namespace SyriBex.Request
                 sql = @" SELECT A.DEPTID, A.XSJE, A.YHJE, B.IRANK, C.IRANK IRANKS, A.ICOUNT FROM"
                      + @" (SELECT B.DEPTID,M1.BMID_SJ,SUM(B.XSJE) XSJE,SUM(B.YHJE) YHJE,COUNT(distinct A.SKTNO || A.JLBH) ICOUNT FROM SKTXSJL A, SKTXSJLC B, BM M1"
                      + @"  where A.JLBH = B.JLBH AND A.SKTNO = B.SKTNO AND B.DEPTID = M1.DEPTID " + sqlDate + " AND B.DEPTID = " + SqlValue.Number(d["deptId"]) + " GROUP BY B.DEPTID, M1.BMID_SJ) A,"
-                     + @" (SELECT B.DEPTID,M1.BMID_SJ,SUM(B.XSJE) XSJE,rank() over(order by sum(B.xsje)) irank FROM SKTXSJL A, SKTXSJLC B, BM M1"
+                     + @" (SELECT B.DEPTID,M1.BMID_SJ,SUM(B.XSJE) XSJE,rank() over(partition by M1.BMID_SJ order by sum(B.xsje) desc) irank FROM SKTXSJL A, SKTXSJLC B, BM M1"
                      + @" where A.JLBH = B.JLBH AND A.SKTNO = B.SKTNO AND B.DEPTID = M1.DEPTID " + sqlDate + " GROUP BY B.DEPTID, M1.BMID_SJ) B,"
-                     + @" (SELECT B.DEPTID,M1.BMID_SJ,SUM(B.XSJE) XSJE,rank() over(order by sum(B.xsje)) irank FROM SKTXSJL A, SKTXSJLC B, BM M1"
+                     + @" (SELECT B.DEPTID,M1.BMID_SJ,SUM(B.XSJE) XSJE,rank() over(order by sum(B.xsje) desc) irank FROM SKTXSJL A, SKTXSJLC B, BM M1"
                      + @" where A.JLBH = B.JLBH AND A.SKTNO = B.SKTNO AND B.DEPTID = M1.DEPTID " + sqlDate + " GROUP BY B.DEPTID, M1.BMID_SJ) C"
                      + @" WHERE A.DEPTID = B.DEPTID AND A.DEPTID = C.DEPTID AND A.BMID_SJ = B.BMID_SJ ";
                 DataTable dt = MDTCommonFun.Table(db, sql, OP_METHOD);
