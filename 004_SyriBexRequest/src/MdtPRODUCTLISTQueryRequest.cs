@@ -98,7 +98,7 @@ namespace SyriBex.Request
                     {
                         JArray hu = JArray.Parse(res.Data.ToString());
                         hu = JArray.Parse(hu[0]["propIdList"].ToString());
-                        data = "{\"prop\":\"" + hu.ToString().Replace("[", "").Replace("]", "") + "\"}";
+                        data = "{\"prop\":\"" + string.Join(",", hu) + "\"}";
                         res = mm.BFPLATService(data.ToString(), token, "BFPLAT.B2COUT.SPXXSX.QUERY", time, m_AuthId, "");
                         if (res.SubRetCode == 0 && res.Data.ToString() != "[]")
                         {
