@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using Bravalia.Platform.Utils;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -58,6 +59,14 @@ namespace BackEnd.Tests
             Assert.Contains("ASP.NET_SessionId=S1; path=/", response.Headers.GetValues("Set-Cookie"));
             Assert.Equal(0, (int)Forward("SH.TEST.OP", "{\"token\":\"T1\",\"sysid\":\"998\",\"data\":{\"id\":7}}")["RetCode"]);
             Assert.Equal(0, (int)Forward("PRINT.TEST.OP", "{\"token\":\"T1\",\"sysid\":\"997\",\"data\":{\"id\":7}}")["RetCode"]);
+        }
+
+        [Fact]
+        public void FileUploadAnswersAnErrorWhenItsAttachmentRowsCannotBeSaved()
+        {
+            // The file service answers the posted data, which carries no fileInfoList.
+            JObject answer = Forward("BFPLAT.TEST.DATA", "{\"token\":\"T1\",\"sysid\":\"993\",\"jlbh\":\"5\",\"personid\":\"7\",\"data\":{\"id\":7}}");
+            Assert.Equal((int)BravaliaStatusCode.ComponentError, (int)answer["RetCode"]);
         }
     }
 }

@@ -39,5 +39,20 @@ namespace BackEnd.Tests
             Assert.Contains("ERROR SAAS.MDT.SHOP.QUERY--- SELECT ", line);
             Assert.Contains("---ORA-", line);
         }
+
+        [Theory]
+        [InlineData("SAAS.MDT.JDSHGL.GETWXD.QUERY", "1")]
+        [InlineData("SAAS.MDT.JDSHGL.GETWXD.QUERY", "2")]
+        [InlineData("SAAS.MDT.JDSHGL.GETAZD.QUERY", "1")]
+        [InlineData("SAAS.MDT.JDSHGL.GETAZD.QUERY", "2")]
+        public void InstallQueriesWithoutGkdhKeepTheDateFilter(string op, string status)
+        {
+            string sjdh = DateTime.Now.Ticks.ToString();
+            JObject answer = JObject.Parse(ProgramFixture.PostMdt(op, "{\"data\":{\"STATUS\":\"" + status + "\",\"APPID\":\"0\",\"SJDH\":\"" + sjdh + "\"}}"));
+            Assert.Equal(0, (int)answer["RetCode"]);
+            Assert.Empty((JArray)answer["Data"]);
+            string line = File.ReadAllLines(DbLog).Single(l => l.Contains("R.LXDH='" + sjdh + "'"));
+            Assert.Contains("P.ZXRQ>=(sysdate-60)", line);
+        }
     }
 }

@@ -34,12 +34,12 @@ namespace BackEnd.Tests
         [Fact]
         public void PictureSendsEachFileToTheCompanysUploadOp()
         {
-            string authId = MDTCommonFun.DesEncrypt("C001", ConfigHelper.GetAppSetting("PZConfig", "key"));
+            string authId = ProgramFixture.AuthId("C001");
             JObject answer = PostForm("/api/Picture", "{\"m_AuthId\":\"" + authId + "\",\"token\":\"T1\",\"INX\":\"1\",\"productCode\":\"P1\",\"Type\":\"2\"}");
             Assert.Equal("调用成功", (string)answer["retMsg"]);
             Assert.Contains(ProgramFixture.Output, line => line.StartsWith("POST /data?") && line.Contains("\"file\":[\"" + Convert.ToBase64String(m_image) + "\"],\"productCode\":\"P1\""));
             // C003's upload op is unknown to the platform: the gateway refuses the upload.
-            authId = MDTCommonFun.DesEncrypt("C003", ConfigHelper.GetAppSetting("PZConfig", "key"));
+            authId = ProgramFixture.AuthId("C003");
             answer = PostForm("/api/Picture", "{\"m_AuthId\":\"" + authId + "\",\"token\":\"T1\",\"INX\":\"1\",\"productCode\":\"P2\",\"Type\":\"2\"}");
             Assert.Equal("调用失败", (string)answer["retMsg"]);
         }

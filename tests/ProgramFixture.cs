@@ -77,6 +77,14 @@ namespace BackEnd.Tests
             return string.Concat(hash.Select(b => b.ToString("X2")));
         }
 
+        /// <summary>
+        /// A company of the stand-in's pz.json as the app's m_AuthId carries it, encrypted with PZConfig:key.
+        /// </summary>
+        public static string AuthId(string company)
+        {
+            return SyriBex.Request.MDTCommonFun.DesEncrypt(company, Bravalia.Platform.Utils.ConfigHelper.GetAppSetting("PZConfig", "key"));
+        }
+
         public static string Post(string pathAndQuery, string body)
         {
             using var content = new StringContent(body, Encoding.UTF8, "application/json");
